@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using Ixberex;
+
+namespace SydaTia.Game
+{
+	/// <summary>
+	/// One reward row. Every field stays 0 unless its column appears in the row.
+	/// </summary>
+	public class TDCoinsRewardLow
+	{
+		private EInt m_Id = (EInt)0;
+
+		private EInt m_Range = (EInt)0;
+
+		private EInt m_Level = (EInt)0;
+
+		private EInt m_Collect = (EInt)0;
+
+		private EInt m_Combo = (EInt)0;
+
+		private EInt m_Wheel = (EInt)0;
+
+		public void Reset()
+		{
+		}
+
+		public int id
+		{
+			get
+			{
+				return (int)m_Id;
+			}
+		}
+
+		public int range
+		{
+			get
+			{
+				return (int)m_Range;
+			}
+		}
+
+		public int level
+		{
+			get
+			{
+				return (int)m_Level;
+			}
+		}
+
+		public int collect
+		{
+			get
+			{
+				return (int)m_Collect;
+			}
+		}
+
+		public int combo
+		{
+			get
+			{
+				return (int)m_Combo;
+			}
+		}
+
+		public int wheel
+		{
+			get
+			{
+				return (int)m_Wheel;
+			}
+		}
+
+		/// <summary>
+		/// Reads fields in the file's column order; filedIndex maps each column to a field slot,
+		/// and the slot numbers are the case labels below.
+		/// </summary>
+		public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+		{
+			int num;
+			while (true)
+			{
+				num = dataR.MoreFieldOnRow();
+				if (num == -1)
+				{
+					break;
+				}
+				switch (filedIndex[num])
+				{
+				case 0:
+					m_Id = (EInt)dataR.ReadInt();
+					break;
+				case 1:
+					m_Range = (EInt)dataR.ReadInt();
+					break;
+				case 2:
+					m_Level = (EInt)dataR.ReadInt();
+					break;
+				case 3:
+					m_Collect = (EInt)dataR.ReadInt();
+					break;
+				case 4:
+					m_Combo = (EInt)dataR.ReadInt();
+					break;
+				case 5:
+					m_Wheel = (EInt)dataR.ReadInt();
+					break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// These numbers must match the case labels in ReadRow, or columns land in the wrong field.
+		/// </summary>
+		public static Dictionary<string, int> GetFieldHeadIndex()
+		{
+			var dictionary = new Dictionary<string, int>(6);
+			dictionary.Add("Id", 0);
+			dictionary.Add("Range", 1);
+			dictionary.Add("Level", 2);
+			dictionary.Add("Collect", 3);
+			dictionary.Add("Combo", 4);
+			dictionary.Add("Wheel", 5);
+			return dictionary;
+		}
+	}
+}
