@@ -4,7 +4,6 @@ using DG.Tweening;
 using HedgehogTeam.EasyTouch;
 using Ixberex;
 using UnityEngine;
-using UnityQuickSheet;
 
 namespace SydaTia.Game
 {

@@ -1,5 +1,4 @@
 using Ixberex;
-using TaurusXAccount.Api;
 using TaurusXAdSdk.Api;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,8 +2,6 @@ using Ixberex;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using StatisticSDK;
-using FoundationSDK;
 
 namespace SydaTia.Game
 {

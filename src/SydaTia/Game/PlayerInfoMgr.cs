@@ -1,5 +1,4 @@
 using System;
-using BuffData;
 using Ixberex;
 using UnityEngine;
 

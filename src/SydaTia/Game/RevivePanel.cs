@@ -1,8 +1,6 @@
 using Ixberex;
 using UnityEngine;
 using UnityEngine.UI;
-using StatisticSDK;
-using FoundationSDK;
 namespace SydaTia.Game
 {
 	public class RevivePanel : AbstractAnimPanel

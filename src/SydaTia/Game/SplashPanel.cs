@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Ixberex;
-using StatisticSDK;
 
 namespace SydaTia.Game
 {
