@@ -1,0 +1,79 @@
+// Stand-in for the Unity engine: Camera, audio, renderers, particles, animator, attributes, UnityEvent, SceneManager.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5;
+        public static Camera main => Object.FindObjectOfType<Camera>();
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop, mute;
+        public float volume = 1;
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+    }
+
+    public class LineRenderer : Component { }
+
+    public class ParticleSystem : Component
+    {
+        public struct EmissionModule { public bool enabled; public float rateOverDistanceMultiplier; }
+        public struct MainModule { public bool loop; public float duration, startDelayMultiplier, startLifetimeMultiplier; }
+        public EmissionModule emission = new EmissionModule { enabled = true };
+        public MainModule main = new MainModule { duration = 1, startLifetimeMultiplier = 1 };
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+        public void Clear() { }
+    }
+
+    public class Animator : Behaviour
+    {
+        public float speed = 1;
+        readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
+        public void SetInteger(string name, int value) => m_Ints[name] = value;
+        public int GetInteger(string name) => m_Ints.TryGetValue(name, out int v) ? v : 0;
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase { }
+
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> m_Calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
+        public void RemoveAllListeners() => m_Calls.Clear();
+        public void Invoke() { foreach (var c in m_Calls.ToArray()) c(); }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
+        public void RemoveAllListeners() => m_Calls.Clear();
+        public void Invoke(T0 arg0) { foreach (var c in m_Calls.ToArray()) c(arg0); }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager { }
+}
