@@ -58,8 +58,6 @@ namespace DG.Tweening
         }
     }
 
-    public abstract class Tweener : Tween { }
-
     public class Sequence : Tween
     {
         internal readonly List<Tween> m_Items = new List<Tween>();
@@ -167,7 +165,7 @@ namespace DG.Tweening
             if (mode == RotateMode.FastBeyond360) return Sub;
             return (s, e) => new Vector3(Short(s.x, e.x), Short(s.y, e.y), Short(s.z, e.z));
         }
-        static float Short(float s, float e) { float d = ((e - s) % 360 + 540) % 360 - 180; return d; }
+        static float Short(float s, float e) => ((e - s) % 360 + 540) % 360 - 180;
 
         public static TweenerCore<float, float, FloatOptions> DOOrthoSize(this Camera c, float end, float duration)
             => DOTween.To<float, FloatOptions>(c, () => c.orthographicSize, v => c.orthographicSize = v, end, duration, Sub);
@@ -180,7 +178,7 @@ namespace DG.Tweening
 
 namespace DG.Tweening.Core
 {
-    public class TweenerCore<T1, T2, TPlugOptions> : Tweener where TPlugOptions : struct
+    public class TweenerCore<T1, T2, TPlugOptions> : Tween where TPlugOptions : struct
     {
         internal Func<T1> getter;
         internal Action<T1> setter;

@@ -20,6 +20,11 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
     }
 
+    public static class Handheld
+    {
+        public static void Vibrate() { }
+    }
+
     public class LineRenderer : Component { }
 
     public class ParticleSystem : Component

@@ -73,7 +73,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var all = new List<GameObject>();
-            foreach (var r in EngineLoop.roots.ToArray()) r.Collect(all, false);
+            foreach (var r in EngineLoop.roots.ToArray()) if (r.m_Active) r.Collect(all, false);
             return all.SelectMany(g => g.m_Comps).OfType<T>().Concat(all.OfType<T>()).ToArray();
         }
     }

@@ -8,13 +8,12 @@ namespace Spine
 {
     public class Animation
     {
-        public string Name;
         public float Duration = 1f;
     }
 
     public class SkeletonData
     {
-        public Animation FindAnimation(string name) => new Animation { Name = name };
+        public Animation FindAnimation(string name) => new Animation();
     }
 
     public class Skeleton
@@ -32,7 +31,7 @@ namespace Spine
 
 namespace Spine.Unity
 {
-    public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
+    public class SkeletonGraphic : UnityEngine.UI.Graphic
     {
         public Spine.Skeleton Skeleton { get; } = new Spine.Skeleton();
         public Spine.AnimationState AnimationState { get; } = new Spine.AnimationState();

@@ -19,7 +19,6 @@ namespace RSG
     public interface IPromise<T>
     {
         IPromise Then(Action<T> onResolved, Action<Exception> onRejected = null);
-        IPromise<T> Catch(Action<Exception> onRejected);
     }
 
     public class Promise<T> : IPromise<T>, IPromise
@@ -45,27 +44,25 @@ namespace RSG
             if (m_State == 0) m_Waiting.Add(a); else a();
         }
 
-        static void Run<R>(Promise<R> next, Action a, R value)
+        static void Run(Promise<object> next, Action a)
         {
             try { a(); } catch (Exception e) { next.Reject(e); return; }
-            next.Resolve(value);
+            next.Resolve(null);
         }
 
         public IPromise Then(Action<T> onResolved, Action<Exception> onRejected = null)
         {
             var next = new Promise<object>();
-            Done(v => Run(next, () => onResolved?.Invoke(v), null),
-                e => { if (onRejected == null) next.Reject(e); else Run(next, () => onRejected(e), null); });
+            Done(v => Run(next, () => onResolved?.Invoke(v)), e => { if (onRejected == null) next.Reject(e); else Run(next, () => onRejected(e)); });
             return next;
         }
 
-        public IPromise<T> Catch(Action<Exception> onRejected)
+        public IPromise Catch(Action<Exception> onRejected)
         {
-            var next = new Promise<T>();
-            Done(next.Resolve, e => Run(next, () => onRejected(e), default(T)));
+            var next = new Promise<object>();
+            Done(v => next.Resolve(null), e => Run(next, () => onRejected(e)));
             return next;
         }
-        IPromise IPromise.Catch(Action<Exception> onRejected) => (IPromise)Catch(onRejected);
     }
 }
 
@@ -73,33 +70,22 @@ namespace Proyecto26
 {
     public class RequestHelper
     {
-        public string Uri;
-        public string Method = "GET";
-        public string BodyString;
-        public string ContentType = "application/json";
+        public string Uri, Method, BodyString;
         public int? Timeout;
-        Dictionary<string, string> m_Headers, m_Params;
-        public Dictionary<string, string> Headers { get => m_Headers ?? (m_Headers = new Dictionary<string, string>()); set => m_Headers = value; }
-        public Dictionary<string, string> Params { get => m_Params ?? (m_Params = new Dictionary<string, string>()); set => m_Params = value; }
+        public Dictionary<string, string> Headers, Params;
     }
 
     public class ResponseHelper
     {
         public long StatusCode;
         public string Text, Error;
-        public Dictionary<string, string> Headers = new Dictionary<string, string>();
     }
 
+    // A timeout or a failed connection is a network error; a non-2xx answer is not.
     public class RequestException : Exception
     {
-        public bool IsHttpError { get; }
         public bool IsNetworkError { get; }
-        public long StatusCode { get; }
-        public string Response { get; }
-        public RequestException(string message, bool isHttpError, bool isNetworkError, long statusCode, string response) : base(message)
-        {
-            IsHttpError = isHttpError; IsNetworkError = isNetworkError; StatusCode = statusCode; Response = response;
-        }
+        public RequestException(string message, bool isNetworkError) : base(message) { IsNetworkError = isNetworkError; }
     }
 
     public static class RestClient
@@ -109,15 +95,11 @@ namespace Proyecto26
         public static IPromise<ResponseHelper> Request(RequestHelper options)
         {
             var p = new Promise<ResponseHelper>();
-            Request(options, (err, res) => { if (err != null) p.Reject(err); else p.Resolve(res); });
+            Send(options, p);
             return p;
         }
-        public static IPromise<ResponseHelper> Get(RequestHelper options) { options.Method = "GET"; return Request(options); }
-        public static IPromise<ResponseHelper> Post(RequestHelper options) { options.Method = "POST"; return Request(options); }
-        public static void Get(RequestHelper options, Action<RequestException, ResponseHelper> callback) { options.Method = "GET"; Request(options, callback); }
-        public static void Post(RequestHelper options, Action<RequestException, ResponseHelper> callback) { options.Method = "POST"; Request(options, callback); }
 
-        public static async void Request(RequestHelper o, Action<RequestException, ResponseHelper> callback)
+        static async void Send(RequestHelper o, Promise<ResponseHelper> p)
         {
             RequestException err = null;
             ResponseHelper res = null;
@@ -126,24 +108,19 @@ namespace Proyecto26
             try
             {
                 string uri = o.Uri;
-                if (o.Params.Count > 0)
+                if (o.Params != null)
                     uri += (uri.Contains("?") ? "&" : "?") + string.Join("&", o.Params.Select(kv => System.Uri.EscapeDataString(kv.Key) + "=" + System.Uri.EscapeDataString(kv.Value)));
                 var msg = new HttpRequestMessage(new HttpMethod(o.Method), uri);
-                if (o.BodyString != null) msg.Content = new StringContent(o.BodyString, Encoding.UTF8, o.ContentType);
-                foreach (var h in o.Headers) msg.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                if (o.BodyString != null) msg.Content = new StringContent(o.BodyString, Encoding.UTF8, "application/json");
+                if (o.Headers != null) foreach (var h in o.Headers) msg.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 var r = await s_Http.SendAsync(msg, cts.Token);
                 res = new ResponseHelper { StatusCode = (long)r.StatusCode, Text = await r.Content.ReadAsStringAsync(cts.Token) };
-                foreach (var h in r.Headers.Concat(r.Content.Headers)) res.Headers[h.Key] = string.Join(", ", h.Value);
-                if (!r.IsSuccessStatusCode)
-                {
-                    res.Error = "HTTP/1.1 " + res.StatusCode + " " + r.ReasonPhrase;
-                    err = new RequestException(res.Error, true, false, res.StatusCode, res.Text);
-                }
+                if (!r.IsSuccessStatusCode) err = new RequestException("HTTP/1.1 " + res.StatusCode + " " + r.ReasonPhrase, false);
             }
-            catch (OperationCanceledException) { err = new RequestException("Request timeout", false, true, 0, null); }
-            catch (Exception e) { err = new RequestException(e.GetBaseException().Message, false, true, 0, null); }
+            catch (OperationCanceledException) { err = new RequestException("Request timeout", true); }
+            catch (Exception e) { err = new RequestException(e.GetBaseException().Message, true); }
             finally { cts.Dispose(); }
-            EngineLoop.Post(() => callback(err, res));
+            EngineLoop.Post(() => { if (err != null) p.Reject(err); else p.Resolve(res); });
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the TaurusX ad SDK (TaurusXAdSdk, TaurusXAdSdk.Api): every ad is ready at once; showing
-// one reports shown, (rewarded,) closed on the next frame. Nothing is displayed.
+// Stand-in for the TaurusX ad SDK (TaurusXAdSdk, TaurusXAdSdk.Api): every ad is ready at once; a shown
+// video reports rewarded, then closed, and an interstitial closed, on the next frame. Nothing is displayed.
 using System;
 using UnityEngine;
 
@@ -13,40 +13,34 @@ namespace TaurusXAdSdk
 
 namespace TaurusXAdSdk.Api
 {
-    public enum AdPosition { Top, Center, Bottom }
+    public enum AdPosition { Top, Center }
 
     public class Ad
     {
-        public readonly string AdUnitId;
-        public event Action OnAdLoaded, OnAdShown, OnAdClicked, OnAdClosed;
-        public Ad(string adUnitId) { AdUnitId = adUnitId; }
+        public event Action OnAdClicked, OnAdClosed;
+        public Ad(string adUnitId) { }
         public bool IsReady() => true;
-        public void LoadAd() => EngineLoop.Post(() => OnAdLoaded?.Invoke());
-        protected void Shown(Action rewarded, bool close) => EngineLoop.Post(() =>
-        {
-            OnAdShown?.Invoke();
-            rewarded?.Invoke();
-            if (close) OnAdClosed?.Invoke();
-        });
+        public void LoadAd() { }
+        protected void Close(Action before) => EngineLoop.Post(() => { before?.Invoke(); OnAdClosed?.Invoke(); });
     }
 
     public class RewardedVideoAd : Ad
     {
         public event Action OnRewarded;
         public RewardedVideoAd(string adUnitId) : base(adUnitId) { }
-        public void Show() => Shown(() => OnRewarded?.Invoke(), true);
+        public void Show() => Close(() => OnRewarded?.Invoke());
     }
 
     public class InterstitialAd : Ad
     {
         public InterstitialAd(string adUnitId) : base(adUnitId) { }
-        public void Show() => Shown(null, true);
+        public void Show() => Close(null);
     }
 
     public class MixViewAd : Ad
     {
         public MixViewAd(string adUnitId) : base(adUnitId) { }
-        public void Show(int x, int y, AdPosition position) => Shown(null, false);
+        public void Show(int x, int y, AdPosition position) { }
         public void Hide() { }
     }
 }

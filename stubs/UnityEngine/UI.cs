@@ -9,33 +9,25 @@ namespace UnityEngine.UI
         public Color color = Color.white;
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
     }
 
-    public class Selectable : MonoBehaviour
+    public class Button : MonoBehaviour
     {
         public bool interactable = true;
+        public UnityEvent onClick = new UnityEvent();
     }
 
-    public class Button : Selectable
+    public class Toggle : MonoBehaviour
     {
-        public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-    }
-
-    public class Toggle : Selectable
-    {
-        public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
         [SerializeField] bool m_IsOn;
         public bool isOn
         {
@@ -44,12 +36,12 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
+    public class InputField : MonoBehaviour
     {
         public string text = "";
     }
 
-    public class Slider : Selectable
+    public class Slider : MonoBehaviour
     {
         public float minValue, maxValue = 1;
         [SerializeField] float m_Value;

@@ -106,6 +106,12 @@ namespace SydaTia.Game
             
             UIDataTable.AddPanelData<UIID>(UIID.StarRewardsPanel, null,
                 "GamePanel/StarRewardsPanel/StarRewardsPanel", true, 0);
+
+            UIDataTable.AddPanelData<UIID>(UIID.PrivacyPanel, null,
+                "GamePanel/PrivacyPanel/PrivacyPanel", true, 0);
+
+            UIDataTable.AddPanelData<UIID>(UIID.TopPanel, null,
+                "GamePanel/TopPanel/TopPanel", true, 0);
             
             
             // Credit panels are registered last, with the same path prefix and AB mode already set
