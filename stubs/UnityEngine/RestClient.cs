@@ -1,5 +1,6 @@
 // Stand-in for the REST Client for Unity (Proyecto26) and its promise library (RSG): real HTTP requests
-// through HttpClient; results are handed back on the main thread through EngineLoop.Post.
+// through HttpClient, made at once (the caller waits for the answer, so runs are repeatable); results
+// are handed back on the main thread in the next frame through EngineLoop.Post.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,11 +96,11 @@ namespace Proyecto26
         public static IPromise<ResponseHelper> Request(RequestHelper options)
         {
             var p = new Promise<ResponseHelper>();
-            Send(options, p);
+            Send(options, p).Wait();
             return p;
         }
 
-        static async void Send(RequestHelper o, Promise<ResponseHelper> p)
+        static async System.Threading.Tasks.Task Send(RequestHelper o, Promise<ResponseHelper> p)
         {
             RequestException err = null;
             ResponseHelper res = null;
