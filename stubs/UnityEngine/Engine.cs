@@ -76,19 +76,16 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, time, unscaledTime, timeScale = 1;
-        public static int frameCount;
+        public static float deltaTime, unscaledDeltaTime, time, unscaledTime;
         public static float realtimeSinceStartup => unscaledTime;
         internal static void Advance(float dt)
         {
             unscaledDeltaTime = dt; unscaledTime += dt;
-            deltaTime = dt * timeScale; time += deltaTime;
-            frameCount++;
+            deltaTime = dt; time += dt;
         }
-        internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; timeScale = 1; frameCount = 0; }
+        internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, Android, IPhonePlayer, WindowsEditor }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
@@ -98,8 +95,6 @@ namespace UnityEngine
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static string version = "1.0.0";
         public static string productName = "Game";
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
         public static bool genuine => true;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
@@ -144,11 +139,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Data[key] = value;
         public static int GetInt(string key, int def = 0) => Data.TryGetValue(key, out var v) && int.TryParse(v, out int i) ? i : def;
         public static void SetInt(string key, int value) => Data[key] = value.ToString();
-        public static float GetFloat(string key, float def = 0) => Data.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : def;
-        public static void SetFloat(string key, float value) => Data[key] = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) => Data.Remove(key);
-        public static void DeleteAll() => Data.Clear();
         public static void Save()
         {
             if (s_Data == null) return;
@@ -157,15 +147,12 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12 }
+    public enum KeyCode { None, Escape = 27, F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12 }
 
     public static class Input
     {
         static HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>(), s_Next = new HashSet<KeyCode>();
         public static bool multiTouchEnabled = true;
-        public static int touchCount;
 
         // host: the key is down (and held) during the next frame and up the frame after
         public static void PressKey(KeyCode k) { lock (s_Next) s_Next.Add(k); }
@@ -177,7 +164,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode k) => s_Down.Contains(k);
         public static bool GetKey(KeyCode k) => s_Down.Contains(k);
         public static bool GetKeyUp(KeyCode k) => s_Up.Contains(k);
-        internal static void Reset() { s_Down.Clear(); s_Up.Clear(); s_Next.Clear(); touchCount = 0; multiTouchEnabled = true; }
+        internal static void Reset() { s_Down.Clear(); s_Up.Clear(); s_Next.Clear(); multiTouchEnabled = true; }
     }
 
     public static class Debug
@@ -193,8 +180,5 @@ namespace UnityEngine
         public static void LogWarning(object message) => Write("Warning", message);
         public static void LogError(object message) => Write("Error", message);
         public static void LogException(Exception e) => Write("Exception", e);
-        public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning", string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args));
     }
 }

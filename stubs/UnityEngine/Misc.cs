@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public static Camera main => Object.FindObjectOfType<Camera>();
     }
 
     public class AudioSource : Behaviour
@@ -15,9 +14,7 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop, mute;
         public float volume = 1;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
     }
 
     public static class Handheld
@@ -33,9 +30,7 @@ namespace UnityEngine
         public struct MainModule { public bool loop; public float duration, startDelayMultiplier, startLifetimeMultiplier; }
         public EmissionModule emission = new EmissionModule { enabled = true };
         public MainModule main = new MainModule { duration = 1, startLifetimeMultiplier = 1 };
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
         public void Clear() { }
     }
 
@@ -44,7 +39,6 @@ namespace UnityEngine
         public float speed = 1;
         readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
         public void SetInteger(string name, int value) => m_Ints[name] = value;
-        public int GetInteger(string name) => m_Ints.TryGetValue(name, out int v) ? v : 0;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
@@ -63,7 +57,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
         public void RemoveAllListeners() => m_Calls.Clear();
         public void Invoke() { foreach (var c in m_Calls.ToArray()) c(); }
     }
@@ -72,8 +65,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
-        public void RemoveAllListeners() => m_Calls.Clear();
         public void Invoke(T0 arg0) { foreach (var c in m_Calls.ToArray()) c(arg0); }
     }
 }

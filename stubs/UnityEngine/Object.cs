@@ -25,7 +25,6 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static void Destroy(Object o, float t = 0) { if (o) EngineLoop.s_Destroys.Add((o, Time.time + t)); }
-        public static void DestroyImmediate(Object o) => Kill(o);
         public static void DontDestroyOnLoad(Object o) { }
 
         internal static void Kill(Object o)
@@ -69,7 +68,6 @@ namespace UnityEngine
             return (T)map[original];
         }
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var all = new List<GameObject>();
@@ -143,18 +141,6 @@ namespace UnityEngine
             foreach (var ch in transform.m_Children.ToArray())
                 if (includeInactive || ch.m_Go.m_Active) ch.m_Go.Collect(list, includeInactive);
         }
-
-        public static GameObject Find(string name)
-        {
-            foreach (var r in EngineLoop.roots.ToArray())
-            {
-                if (!r.activeInHierarchy) continue;
-                var t = name.Contains('/') ? (name.StartsWith(r.name + "/") ? r.transform.Find(name.Substring(r.name.Length + 1)) : null) : null;
-                if (t == null) { var all = new List<GameObject>(); r.Collect(all, false); var g = all.FirstOrDefault(x => x.name == name); if (g != null) return g; }
-                else if (t.m_Go.activeInHierarchy) return t.m_Go;
-            }
-            return null;
-        }
     }
 
     public class Component : Object
@@ -169,7 +155,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => m_Go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_Go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_Go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_Go.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

@@ -11,9 +11,7 @@ namespace UnityEngine
     {
         public RigidbodyType2D bodyType;
         public float mass = 1;
-        public Vector2 velocity;
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public void AddForce(Vector2 force) => velocity += force / (mass > 0 ? mass : 1) * 0.02f;
+        public void AddForce(Vector2 force) { }
     }
 
     public class Collider2D : Behaviour
@@ -32,9 +30,7 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.GetComponent<Rigidbody2D>();
     }
 
     public static class Physics2D

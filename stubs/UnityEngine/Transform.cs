@@ -14,14 +14,9 @@ namespace UnityEngine
         Vector3 m_LocalScale = Vector3.one;
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
-        public Transform root => m_Parent == null ? this : m_Parent.root;
-        public int childCount => m_Children.Count;
-        public Transform GetChild(int index) => m_Children[index];
         public IEnumerator GetEnumerator() => m_Children.ToList().GetEnumerator();
-        public int GetSiblingIndex() => m_Parent == null ? EngineLoop.roots.IndexOf(m_Go) : m_Parent.m_Children.IndexOf(this);
         public void SetSiblingIndex(int i) { var l = m_Parent?.m_Children; if (l == null) return; l.Remove(this); l.Insert(System.Math.Min(i, l.Count), this); }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public Transform Find(string path)
         {
@@ -82,17 +77,12 @@ namespace UnityEngine
             get => m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
             set => m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
         }
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
-        public void Rotate(Vector3 euler) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(euler);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
     }
 
     public class RectTransform : Transform
@@ -104,6 +94,5 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
         public Vector2 offsetMax => anchoredPosition + sizeDelta / 2;
-        public Vector2 offsetMin => anchoredPosition - sizeDelta / 2;
     }
 }
