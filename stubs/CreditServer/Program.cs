@@ -73,7 +73,7 @@ static class Program
         }
         catch (Exception e) { status = 500; ans = new { code = 500, msg = e.Message }; }
         string text = JsonMapper.ToJson(ans);
-        Console.WriteLine(route + " " + body + " -> " + status + " " + text);
+        Console.WriteLine(c.Request.HttpMethod + " " + c.Request.Url.PathAndQuery + " " + body + " -> " + status + " " + text);
         byte[] b = Encoding.UTF8.GetBytes(text);
         c.Response.StatusCode = status;
         c.Response.ContentType = "application/json; charset=utf-8";

@@ -28,13 +28,14 @@ static class Player
             line = line.Trim();
             if (line == "" || line.StartsWith("#")) continue;
             Console.WriteLine("> " + line);
+            if (line == "quit") break;
             var before = State();
             try { Run(line); } catch (Exception e) { Console.WriteLine("! " + e.Message); }
             var after = State();
             foreach (var l in before.Except(after)) Console.WriteLine("- " + l);
             foreach (var l in after.Except(before)) Console.WriteLine("+ " + l);
         }
-        if (!EngineLoop.quitRequested) EngineLoop.Quit();
+        EngineLoop.Quit();
     }
 
     static string FindSrc()
@@ -60,7 +61,7 @@ static class Player
                 b.onClick.Invoke();
                 break;
             case "toggle": Find(arg).GetComponent<Toggle>().isOn = p[2] == "on"; break;
-            case "type": Find(arg).GetComponent<InputField>().text = p.Length > 2 ? line.Substring(line.IndexOf(arg) + arg.Length + 1) : ""; break;
+            case "type": Find(arg).GetComponent<InputField>().text = string.Join(" ", p.Skip(2)); break;
             case "touch":
                 HedgehogTeam.EasyTouch.EasyTouch.RaiseTouch(arg, new Vector2(F(p[2]), p.Length > 3 ? F(p[3]) : 0));
                 break;
@@ -71,7 +72,6 @@ static class Player
                 return;
             case "pause": EngineLoop.SetPause(arg == "on"); break;
             case "focus": EngineLoop.SetFocus(arg == "on"); break;
-            case "quit": EngineLoop.Quit(); return;
             default: throw new Exception("unknown command " + cmd);
         }
         Frames(1);

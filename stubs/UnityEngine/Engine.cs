@@ -164,7 +164,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode k) => s_Down.Contains(k);
         public static bool GetKey(KeyCode k) => s_Down.Contains(k);
         public static bool GetKeyUp(KeyCode k) => s_Up.Contains(k);
-        internal static void Reset() { s_Down.Clear(); s_Up.Clear(); s_Next.Clear(); multiTouchEnabled = true; }
+        internal static void Reset() { s_Down.Clear(); s_Up.Clear(); s_Next.Clear(); }
     }
 
     public static class Debug
@@ -179,6 +179,6 @@ namespace UnityEngine
         public static void Log(object message) => Write("Log", message);
         public static void LogWarning(object message) => Write("Warning", message);
         public static void LogError(object message) => Write("Error", message);
-        public static void LogException(Exception e) => Write("Exception", e);
+        public static void LogException(Exception e) => Write("Error", e);
     }
 }

@@ -37,13 +37,11 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1;
-        readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-        public void SetInteger(string name, int value) => m_Ints[name] = value;
+        public void SetInteger(string name, int value) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 }
 
 namespace UnityEngine.Events

@@ -52,13 +52,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            if (!(original is Component) && !(original is GameObject))
-            {
-                var so = (T)Activator.CreateInstance(original.GetType(), true);
-                Copier.Fields(original, so, new Dictionary<object, object>());
-                so.name = original.name + "(Clone)";
-                return so;
-            }
             GameObject src = original as GameObject ?? ((Component)(object)original).m_Go;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = Copier.Tree(src, map);
@@ -68,11 +61,11 @@ namespace UnityEngine
             return (T)map[original];
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
+        public static T[] FindObjectsOfType<T>() where T : Component
         {
             var all = new List<GameObject>();
             foreach (var r in EngineLoop.roots.ToArray()) if (r.m_Active) r.Collect(all, false);
-            return all.SelectMany(g => g.m_Comps).OfType<T>().Concat(all.OfType<T>()).ToArray();
+            return all.SelectMany(g => g.m_Comps).OfType<T>().ToArray();
         }
     }
 
@@ -129,12 +122,6 @@ namespace UnityEngine
             if (includeInactive || activeInHierarchy) Collect(all, includeInactive);
             return all.SelectMany(g => g.m_Comps).OfType<T>().ToArray();
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.m_Parent) { var c = t.m_Go.GetComponent<T>(); if (c != null) return c; }
-            return default(T);
-        }
-
         internal void Collect(List<GameObject> list, bool includeInactive)
         {
             list.Add(this);
@@ -148,7 +135,6 @@ namespace UnityEngine
         [NonSerialized] internal GameObject m_Go;
         public GameObject gameObject => m_Go;
         public Transform transform => m_Go.transform;
-        public string tag { get => m_Go.tag; set => m_Go.tag = value; }
         public bool CompareTag(string t) => m_Go.tag == t;
         public T GetComponent<T>() => m_Go.GetComponent<T>();
         public Component GetComponent(Type t) => m_Go.GetComponent(t);
@@ -178,7 +164,7 @@ namespace UnityEngine
         internal void Off() { if (m_On) { m_On = false; Send("OnDisable"); } }
 
         static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
-        internal bool Send(string msg, object arg = null)
+        internal void Send(string msg, object arg = null)
         {
             var key = (GetType(), msg);
             if (!s_Methods.TryGetValue(key, out var m))
@@ -188,17 +174,13 @@ namespace UnityEngine
                         .FirstOrDefault(x => x.Name == msg && x.GetParameters().Length <= 1);
                 s_Methods[key] = m;
             }
-            if (m == null) return false;
+            if (m == null) return;
             try { m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-            return true;
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
-    }
+    public class ScriptableObject : Object { }
 
     static class Copier
     {

@@ -29,8 +29,8 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Collider2D collider { get; internal set; }
-        public Transform transform => collider.transform;
+        internal Collider2D m_Collider;
+        public Transform transform => m_Collider.transform;
     }
 
     public static class Physics2D
@@ -66,7 +66,7 @@ namespace UnityEngine
         static void Send(CircleCollider2D self, CircleCollider2D other, string msg)
         {
             if (!self || !other) return;
-            var info = new Collision2D { collider = other };
+            var info = new Collision2D { m_Collider = other };
             foreach (var b in self.GetComponents<MonoBehaviour>()) if (b.m_On) b.Send(msg, info);
         }
     }

@@ -24,7 +24,7 @@ namespace UnityEngine
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path, Type type)
+        static Object Load(string path, Type type)
         {
             if (s_Cache.TryGetValue((path, type), out var cached) && cached) return cached;
             string file = Path.Combine(Application.dataPath, "Resources", path);
