@@ -1,4 +1,3 @@
-using SydaTia.Game;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -16,6 +16,7 @@ namespace Ixberex
 			foreach (CreditTaskRecorder recorder in GetRecorders())
 			{
 				CreditTaskItemBase item = Object.Instantiate(m_ItemBase, transform);
+				item.name = m_ItemBase.name + recorder.id;
 				item.gameObject.SetActive(true);
 				item.SetItem(panel, recorder);
 				m_Items.Add(item);

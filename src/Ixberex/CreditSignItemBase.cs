@@ -17,14 +17,14 @@ namespace Ixberex
 		public void SetView(int signId)
 		{
 			CreditLocalData data = DataClassHandler<CreditLocalData>.data;
-			bool signedToday = data.signData.isGetDaily();
 			int bonus = TSingleton<CreditTaskMgr>.S.GetSignServerValue("sign_" + (signId + 1));
 			m_TxtDay.text = string.Format("第{0}天", signId + 1);
 			m_TxtReward.text = bonus < 0 ? "" : string.Format("{0}金豆", bonus);
 			m_ObjSigned.SetActive(signId < data.signData.signId);
-			if (signId == data.signData.signId - (signedToday ? 1 : 0))
+			// Today's day stays clickable once signed: the server answers a second sign-in of the day.
+			if (signId == data.signData.signId - (data.signData.isGetDaily() ? 1 : 0))
 			{
-				TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditSignChecked, !signedToday, signId);
+				TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditSignChecked, true, signId);
 			}
 		}
 	}

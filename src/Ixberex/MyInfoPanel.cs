@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SydaTia.Game;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -42,6 +41,7 @@ namespace Ixberex
 			{
 				string missionId = mission.id;
 				Button btn = Object.Instantiate(m_BtnWithdrawItem, m_TrsWithdrawRoot);
+				btn.name = m_BtnWithdrawItem.name + missionId;
 				btn.gameObject.SetActive(true);
 				btn.GetComponentInChildren<Text>().text = string.Format("{0}\n{1}金豆", mission.name, mission.coin);
 				btn.onClick.AddListener(delegate

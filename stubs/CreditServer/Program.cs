@@ -52,7 +52,11 @@ static class Program
         l.Prefixes.Add(url);
         l.Start();
         Console.WriteLine("CreditServer stand-in listening on " + url);
-        while (true) Serve(l.GetContext());
+        while (true)
+        {
+            try { Serve(l.GetContext()); }
+            catch (HttpListenerException e) { Console.WriteLine(e.Message); }
+        }
     }
 
     static void Serve(HttpListenerContext c)
