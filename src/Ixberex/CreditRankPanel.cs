@@ -69,7 +69,7 @@ namespace Ixberex
 				}
 				m_LstRankDatas.Sort(delegate(RankData a, RankData b)
 				{
-					return b.value.CompareTo(a.value);
+					return Helper.String2Int64(b.value).CompareTo(Helper.String2Int64(a.value));
 				});
 				m_LstView.SetDataCount(50);
 				int num = FindSelfRank();

@@ -1,3 +1,6 @@
+// SDK glue over the plain stand-ins: ads through the TaurusX stand-in; the services that cannot be had
+// here are plain stand-ins: WeChat sign-in (an auth code derived from the device id), analytics and
+// share (logged), vibration (the engine stand-in's Handheld.Vibrate).
 using System;
 using System.Collections.Generic;
 using SydaTia.Game;
