@@ -14,7 +14,6 @@ namespace Ixberex
     {
         internal int panelID;
         internal int layer;
-        internal int dependOffset;
         internal List<AbstractPanel> owners = new List<AbstractPanel>();
         internal List<AbstractPanel> depends = new List<AbstractPanel>();
 
@@ -76,7 +75,7 @@ namespace Ixberex
 
         protected AbstractPanel OpenDependPanel<T>(T uiID, int sortOffset = -1) where T : IConvertible
         {
-            return TMonoSingleton<UIMgr>.S.OpenDepend(this, Convert.ToInt32(uiID), sortOffset);
+            return TMonoSingleton<UIMgr>.S.OpenDepend(this, Convert.ToInt32(uiID));
         }
 
         public void RegisterEvent<T>(T key, OnEvent fun) where T : IConvertible

@@ -223,11 +223,8 @@ namespace Ixberex
 
     public class FSMStateMachine<T>
     {
-        private T m_Owner;
-
         public FSMStateMachine(T owner)
         {
-            m_Owner = owner;
         }
 
         public FSMStateFactory<T> stateFactory { get; set; }
@@ -239,11 +236,8 @@ namespace Ixberex
 
     public class FSMStateFactory<T>
     {
-        private bool m_AlwaysCreate;
-
         public FSMStateFactory(bool alwaysCreate)
         {
-            m_AlwaysCreate = alwaysCreate;
         }
     }
 }

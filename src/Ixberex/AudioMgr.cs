@@ -43,19 +43,15 @@ namespace Ixberex
             }
         }
 
-        /// <summary>
-        /// Replaces the current music. It plays muted while music is switched off.
-        /// </summary>
         public int PlayBg(string name, bool loop)
         {
             Stop(m_BgId);
-            m_BgId = Play(name, loop, !isMusicEnable, null, -1);
+            m_BgId = Play(name, loop, !isMusicEnable);
             return m_BgId;
         }
 
         /// <summary>
-        /// Returns -1 and plays nothing while sound is switched off. When a sound that does not loop
-        /// ends, callback gets its id and customEventID, if set, is sent with the id.
+        /// Returns -1 and plays nothing while sound is switched off.
         /// </summary>
         public int PlaySound(string name, bool loop = false, Action<int> callback = null, int customEventID = -1)
         {
@@ -63,7 +59,7 @@ namespace Ixberex
             {
                 return -1;
             }
-            return Play(name, loop, false, callback, customEventID);
+            return Play(name, loop, false);
         }
 
         public void SetVolume(int id, float volume)
@@ -75,7 +71,7 @@ namespace Ixberex
             }
         }
 
-        private int Play(string name, bool loop, bool mute, Action<int> callback, int customEventID)
+        private int Play(string name, bool loop, bool mute)
         {
             AudioClip clip = m_Loader.LoadSync<AudioClip>(name);
             if (clip == null)
@@ -93,18 +89,7 @@ namespace Ixberex
             m_Sources.Add(id, source);
             if (!loop)
             {
-                TMonoSingleton<Timer>.S.Post2Really(count =>
-                {
-                    Stop(id);
-                    if (callback != null)
-                    {
-                        callback(id);
-                    }
-                    if (customEventID > 0)
-                    {
-                        TSingleton<EventSystem>.S.Send(customEventID, id);
-                    }
-                }, clip.length);
+                TMonoSingleton<Timer>.S.Post2Really(count => Stop(id), clip.length);
             }
             return id;
         }

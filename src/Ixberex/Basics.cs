@@ -69,9 +69,6 @@ namespace Ixberex
             return String2ListString(str, sep).ConvertAll(String2Float);
         }
 
-        /// <summary>
-        /// An empty or null string gives an empty list.
-        /// </summary>
         public static List<string> String2ListString(string str, string sep)
         {
             if (string.IsNullOrEmpty(str))

@@ -13,9 +13,6 @@ namespace Ixberex
     {
         private Dictionary<int, List<OnEvent>> m_AllListenerMap = new Dictionary<int, List<OnEvent>>();
 
-        /// <summary>
-        /// A listener already registered for the key is not added twice.
-        /// </summary>
         public bool Register<T>(T key, OnEvent fun) where T : IConvertible
         {
             int kv = Convert.ToInt32(key);

@@ -10,18 +10,12 @@ namespace Ixberex
         void RegisterKeyCodeMonitor(KeyCode keyCode, Action onBegin, Action onEnd, Action onPress);
     }
 
-    /// <summary>
-    /// Polled once a frame: onBegin on the frame a key goes down, onPress on every frame it is
-    /// held, onEnd on the frame it is released.
-    /// </summary>
     public class KeyboardInputter : IInputter
     {
         private class KeyCodeMonitor
         {
             public KeyCode keyCode;
-            public Action onBegin;
             public Action onEnd;
-            public Action onPress;
         }
 
         private List<KeyCodeMonitor> m_Monitors = new List<KeyCodeMonitor>();
@@ -30,9 +24,7 @@ namespace Ixberex
         {
             KeyCodeMonitor monitor = new KeyCodeMonitor();
             monitor.keyCode = keyCode;
-            monitor.onBegin = onBegin;
             monitor.onEnd = onEnd;
-            monitor.onPress = onPress;
             m_Monitors.Add(monitor);
         }
 
@@ -40,15 +32,7 @@ namespace Ixberex
         {
             foreach (KeyCodeMonitor monitor in m_Monitors)
             {
-                if (monitor.onBegin != null && Input.GetKeyDown(monitor.keyCode))
-                {
-                    monitor.onBegin();
-                }
-                if (monitor.onPress != null && Input.GetKey(monitor.keyCode))
-                {
-                    monitor.onPress();
-                }
-                if (monitor.onEnd != null && Input.GetKeyUp(monitor.keyCode))
+                if (Input.GetKeyUp(monitor.keyCode))
                 {
                     monitor.onEnd();
                 }

@@ -38,9 +38,6 @@ namespace Ixberex
             return pool.Allocate();
         }
 
-        /// <summary>
-        /// An object of no pool is destroyed.
-        /// </summary>
         public void Recycle(GameObject go)
         {
             MyPool pool;

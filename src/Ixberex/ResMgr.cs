@@ -51,9 +51,6 @@ namespace Ixberex
             m_WaitLoadList.Add(name);
         }
 
-        /// <summary>
-        /// Loads everything added with Add2Load.
-        /// </summary>
         public void LoadSync()
         {
             foreach (string name in m_WaitLoadList.ToArray())

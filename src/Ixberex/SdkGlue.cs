@@ -57,9 +57,6 @@ namespace Ixberex
             return (int)(today - lastDay).TotalDays;
         }
 
-        /// <summary>
-        /// Vibrates when vibration is switched on in the settings.
-        /// </summary>
         public static void DoBuzz()
         {
             if (DataClassHandler<GameData>.data.VibrateState)
@@ -142,9 +139,6 @@ namespace Ixberex
             GetRewardedVideo(REWARD_AD_ID);
         }
 
-        /// <summary>
-        /// Creates and loads the video of that id on first use.
-        /// </summary>
         public RewardedVideoAd GetRewardedVideo(string adId)
         {
             RewardedVideoAd ad;
@@ -193,9 +187,6 @@ namespace Ixberex
             Application.Quit();
         }
 
-        /// <summary>
-        /// WeChat sign-in: hands back the auth code of this device.
-        /// </summary>
         public void LoginWeChat(Action<string> onAuthCode)
         {
             onAuthCode("wx_" + DeviceID.Get());
@@ -212,9 +203,6 @@ namespace Ixberex
 
     public class SecurityMgr
     {
-        /// <summary>
-        /// A build that is not genuine quits.
-        /// </summary>
         public void DoSecurityChecker()
         {
             if (!Application.genuine)

@@ -19,9 +19,6 @@ namespace Ixberex
         }
     }
 
-    /// <summary>
-    /// The first read of S creates a GameObject named after T that survives scene loads.
-    /// </summary>
     public class TMonoSingleton<T> : MonoBehaviour where T : TMonoSingleton<T>
     {
         private static T m_Instance;

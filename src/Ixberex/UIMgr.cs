@@ -39,7 +39,6 @@ namespace Ixberex
         public static string PREFIX_PATH = "Resources/UI/Panels/{0}";
         private const string RESOURCES_PREFIX = "Resources/";
 
-        public Type panelType;
         public string fullPath;
         public bool isABMode;
         public int layer;
@@ -79,7 +78,6 @@ namespace Ixberex
         public static void AddPanelData<T>(T uiID, Type panelType, string path, bool isABMode, int layer) where T : IConvertible
         {
             PanelData data = new PanelData();
-            data.panelType = panelType;
             data.fullPath = string.Format(PanelData.PREFIX_PATH, path);
             data.isABMode = m_IsABMode && isABMode;
             data.layer = layer;
@@ -204,10 +202,10 @@ namespace Ixberex
         }
 
         /// <summary>
-        /// Opens a panel right below (sortOffset &lt; 0) or above its owner; it stays open while any
-        /// owner is open and sits by the latest one.
+        /// Opens a panel right below its owner; it stays open while any owner is open and sits by
+        /// the latest one.
         /// </summary>
-        internal AbstractPanel OpenDepend(AbstractPanel owner, int id, int sortOffset)
+        internal AbstractPanel OpenDepend(AbstractPanel owner, int id)
         {
             AbstractPanel panel = GetPanel(id);
             if (panel == null || !m_Opened.Contains(owner))
@@ -218,7 +216,6 @@ namespace Ixberex
             panel.owners.Add(owner);
             owner.depends.Remove(panel);
             owner.depends.Add(panel);
-            panel.dependOffset = sortOffset;
             PlaceDepend(panel);
             Show(panel, null);
             return panel;
@@ -229,7 +226,7 @@ namespace Ixberex
             AbstractPanel owner = panel.owners[panel.owners.Count - 1];
             m_Opened.Remove(panel);
             panel.layer = owner.layer;
-            m_Opened.Insert(m_Opened.IndexOf(owner) + (panel.dependOffset < 0 ? 0 : 1), panel);
+            m_Opened.Insert(m_Opened.IndexOf(owner), panel);
             SortSiblings();
         }
 
@@ -313,10 +310,6 @@ namespace Ixberex
             GameObject go = Instantiate(prefab, m_UIRoot.panelRoot);
             go.name = prefab.name;
             panel = go.GetComponent<AbstractPanel>();
-            if (panel == null && data.panelType != null)
-            {
-                panel = (AbstractPanel)go.AddComponent(data.panelType);
-            }
             if (panel == null)
             {
                 Log.e("UIMgr: {0} has no panel script", data.fullPath);

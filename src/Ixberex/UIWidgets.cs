@@ -45,23 +45,18 @@ namespace Ixberex
         public string imageUrl { get; set; }
     }
 
-    /// <summary>
-    /// Plays m_Sprites on the Image beside it, one every m_FrameTime seconds.
-    /// </summary>
     public class ImageFrameAnim : MonoBehaviour
     {
         [SerializeField] private Sprite[] m_Sprites;
         [SerializeField] private float m_FrameTime = 0.1f;
 
         private Image m_Image;
-        private bool m_IsLoop;
         private bool m_IsPlaying;
         private float m_Time;
 
         public void Play(bool loop)
         {
             m_Image = GetComponent<Image>();
-            m_IsLoop = loop;
             m_Time = 0;
             m_IsPlaying = m_Image != null && m_Sprites.Length > 0;
         }
@@ -76,16 +71,13 @@ namespace Ixberex
             int frame = (int)(m_Time / m_FrameTime);
             if (frame >= m_Sprites.Length)
             {
-                m_IsPlaying = m_IsLoop;
-                frame = m_IsLoop ? frame % m_Sprites.Length : m_Sprites.Length - 1;
+                m_IsPlaying = false;
+                frame = m_Sprites.Length - 1;
             }
             m_Image.sprite = m_Sprites[frame];
         }
     }
 
-    /// <summary>
-    /// A button that plays defaultClickSound on every click.
-    /// </summary>
     public class SoundButton : Button
     {
         public static string defaultClickSound;

@@ -55,7 +55,7 @@ static class Program
         while (true)
         {
             try { Serve(l.GetContext()); }
-            catch (HttpListenerException e) { Console.WriteLine(e.Message); }
+            catch (Exception e) when (e is HttpListenerException || e is IOException) { Console.WriteLine(e.Message); }
         }
     }
 

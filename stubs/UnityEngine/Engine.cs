@@ -12,7 +12,7 @@ namespace UnityEngine
         public static readonly List<GameObject> roots = new List<GameObject>();
         public static event Action onFrame;
         public static bool quitRequested;
-        internal static readonly List<(Object, float)> s_Destroys = new List<(Object, float)>();
+        internal static readonly List<Object> s_Destroys = new List<Object>();
         static readonly Queue<Action> s_Posted = new Queue<Action>();
 
         public static void Post(Action a) { lock (s_Posted) s_Posted.Enqueue(a); }
@@ -39,9 +39,9 @@ namespace UnityEngine
             Physics2D.Step();
             Safe(onFrame);
             foreach (var b in Live()) if (b.m_On && b.m_Started) b.Send("LateUpdate");
-            var due = s_Destroys.Where(d => d.Item2 <= Time.time).ToList();
-            s_Destroys.RemoveAll(d => d.Item2 <= Time.time);
-            foreach (var d in due) Object.Kill(d.Item1);
+            var due = s_Destroys.ToList();
+            s_Destroys.Clear();
+            foreach (var o in due) Object.Kill(o);
             while (true)
             {
                 Action a;
@@ -76,17 +76,17 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, time, unscaledTime;
+        public static float deltaTime, unscaledDeltaTime, unscaledTime;
         public static float realtimeSinceStartup => unscaledTime;
         internal static void Advance(float dt)
         {
             unscaledDeltaTime = dt; unscaledTime += dt;
-            deltaTime = dt; time += dt;
+            deltaTime = dt;
         }
-        internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; }
+        internal static void Reset() { deltaTime = unscaledDeltaTime = unscaledTime = 0; }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -147,7 +147,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape = 27, F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12 }
+    public enum KeyCode { None, Escape = 27, F1 = 282, F2, F3, F4, F5, F6 }
 
     public static class Input
     {
@@ -162,7 +162,6 @@ namespace UnityEngine
             lock (s_Next) { s_Down = s_Next; s_Next = new HashSet<KeyCode>(); }
         }
         public static bool GetKeyDown(KeyCode k) => s_Down.Contains(k);
-        public static bool GetKey(KeyCode k) => s_Down.Contains(k);
         public static bool GetKeyUp(KeyCode k) => s_Up.Contains(k);
         internal static void Reset() { s_Down.Clear(); s_Up.Clear(); s_Next.Clear(); }
     }

@@ -94,7 +94,6 @@ namespace UnityEngine
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Max(float a, float b) => Math.Max(a, b);
         public static int Max(int a, int b) => Math.Max(a, b);
-        public static float Min(float a, float b) => Math.Min(a, b);
         public static int Min(int a, int b) => Math.Min(a, b);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
@@ -106,6 +105,5 @@ namespace UnityEngine
     {
         static System.Random s_Rnd = new System.Random();
         public static int Range(int min, int max) => max <= min ? min : s_Rnd.Next(min, max);
-        public static float Range(float min, float max) => min + (float)s_Rnd.NextDouble() * (max - min);
     }
 }

@@ -24,7 +24,7 @@ namespace UnityEngine
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static void Destroy(Object o, float t = 0) { if (o) EngineLoop.s_Destroys.Add((o, Time.time + t)); }
+        public static void Destroy(Object o) { if (o) EngineLoop.s_Destroys.Add(o); }
         public static void DontDestroyOnLoad(Object o) { }
 
         internal static void Kill(Object o)
@@ -77,7 +77,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -97,7 +96,6 @@ namespace UnityEngine
             m_Active = value;
             transform.RefreshTree();
         }
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type) => Add(type, 0, true);
@@ -137,7 +135,6 @@ namespace UnityEngine
         public Transform transform => m_Go.transform;
         public bool CompareTag(string t) => m_Go.tag == t;
         public T GetComponent<T>() => m_Go.GetComponent<T>();
-        public Component GetComponent(Type t) => m_Go.GetComponent(t);
         public T[] GetComponents<T>() => m_Go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_Go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_Go.GetComponentsInChildren<T>(includeInactive);

@@ -15,8 +15,7 @@ namespace UnityEngine
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
         public IEnumerator GetEnumerator() => m_Children.ToList().GetEnumerator();
-        public void SetSiblingIndex(int i) { var l = m_Parent?.m_Children; if (l == null) return; l.Remove(this); l.Insert(System.Math.Min(i, l.Count), this); }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public void SetAsLastSibling() { var l = m_Parent?.m_Children; if (l == null) return; l.Remove(this); l.Add(this); }
 
         public Transform Find(string path)
         {

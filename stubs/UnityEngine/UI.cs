@@ -43,9 +43,9 @@ namespace UnityEngine.UI
 
     public class Slider : MonoBehaviour
     {
-        public float minValue, maxValue = 1;
+        public float maxValue = 1;
         [SerializeField] float m_Value;
-        public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, minValue, maxValue); }
+        public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, 0, maxValue); }
     }
 
     public class ScrollRect : MonoBehaviour { }

@@ -31,7 +31,7 @@ namespace SydaTia.Game
         {
             if (!ready) return;
             trigger.Stop();
-            TMonoSingleton<UIMgr>.S.OpenTopPanel(UIID.GuideWordsPanel, null, trigger, "GuideTaskStart");
+            TMonoSingleton<UIMgr>.S.OpenTopPanel(UIID.GuideWordsPanel, null, trigger, "GuideTaskStart", new UINodePathFinder("MainPanel/m_BtnTask"));
         }
     }
 }
