@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -14,9 +13,7 @@ namespace Game.Tests
     // in-process server, in a data folder whose CreditHttpConfig points at it, with its own save folder.
     public class GameRun
     {
-        public static readonly string Root = Up();
-        static readonly object s_Lock = new object();
-        static string s_Data;
+        public static readonly string Root = ServerFixture.Root();
         public readonly string Save;
         public string Out = "";
 
@@ -24,32 +21,6 @@ namespace Game.Tests
         {
             Save = save ?? Path.Combine(Path.GetTempPath(), "gamerun_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Save);
-        }
-
-        static string Up([CallerFilePath] string self = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(self), "..", ".."));
-
-        static string Data
-        {
-            get
-            {
-                lock (s_Lock)
-                {
-                    if (s_Data != null) return s_Data;
-                    string d = Path.Combine(Path.GetTempPath(), "gamedata_" + Guid.NewGuid().ToString("N")), res = Path.Combine(Root, "src", "Resources");
-                    foreach (var f in Directory.GetFiles(res, "*", SearchOption.AllDirectories))
-                    {
-                        var to = Path.Combine(d, "Resources", Path.GetRelativePath(res, f));
-                        Directory.CreateDirectory(Path.GetDirectoryName(to));
-                        File.Copy(f, to);
-                    }
-                    var conf = Path.Combine(d, "Resources", "Config", "CreditHttpConfig.json");
-                    var json = JsonNode.Parse(File.ReadAllText(conf));
-                    foreach (var k in new[] { "m_BaseUrl", "m_RemoteConfUrl" })
-                        json["fields"][k] = Regex.Replace((string)json["fields"][k], @":\d+$", ":" + ServerFixture.Port);
-                    File.WriteAllText(conf, json.ToJsonString());
-                    return s_Data = d;
-                }
-            }
         }
 
         // A save folder after a first run's login: a new user of its own on the server.
@@ -72,7 +43,7 @@ namespace Game.Tests
         public string PlayAllowing(string allowed, params string[] commands)
         {
             var psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, StandardOutputEncoding = Encoding.UTF8, StandardInputEncoding = new UTF8Encoding(false) };
-            foreach (var a in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), Data, Save }) psi.ArgumentList.Add(a);
+            foreach (var a in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), ServerFixture.DataPath, Save }) psi.ArgumentList.Add(a);
             using (var p = Process.Start(psi))
             {
                 var err = p.StandardError.ReadToEndAsync();

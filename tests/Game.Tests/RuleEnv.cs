@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 using Ixberex;
 using SydaTia.Game;
@@ -14,7 +13,6 @@ namespace Game.Tests
     // src/Resources whose config points at the server stand-in.
     static class RuleEnv
     {
-        static string s_Data;
         public static readonly List<string> errors = new List<string>();
 
         static RuleEnv()
@@ -22,28 +20,14 @@ namespace Game.Tests
             Debug.onLog += (type, msg) => { if (type == "Error") errors.Add(msg); };
         }
 
-        public static void Start([CallerFilePath] string self = "")
+        public static void Start()
         {
             EngineLoop.Reset();
             foreach (Type t in new[] { typeof(TSingleton<EventSystem>), typeof(TSingleton<CreditServerMgr>), typeof(TSingleton<CreditTaskMgr>), typeof(TSingleton<CreditRemoteConfMgr>) })
                 t.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             foreach (string e in new[] { "On_TouchDown", "On_TouchUp" })
                 typeof(HedgehogTeam.EasyTouch.EasyTouch).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            if (s_Data == null)
-            {
-                string src = Path.Combine(Path.GetDirectoryName(self), "..", "..", "src", "Resources");
-                string data = Path.Combine(Path.GetTempPath(), "t2data_" + Guid.NewGuid().ToString("N"));
-                foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
-                {
-                    string to = Path.Combine(data, "Resources", Path.GetRelativePath(src, f));
-                    Directory.CreateDirectory(Path.GetDirectoryName(to));
-                    File.Copy(f, to);
-                }
-                string conf = Path.Combine(data, "Resources", "Config", "CreditHttpConfig.json");
-                File.WriteAllText(conf, File.ReadAllText(conf).Replace("127.0.0.1:18080", "127.0.0.1:" + ServerFixture.Port));
-                s_Data = data;
-            }
-            Application.dataPath = s_Data;
+            Application.dataPath = ServerFixture.DataPath;
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "t2save_" + Guid.NewGuid().ToString("N"));
             foreach (TDTableMetaData m in new[] { TDBallInfoTable.metaData, TDCoinsRewardTable.metaData, TDCoinsRewardLowTable.metaData, TDCreditTaskTable.metaData, TDCreditAchievementTable.metaData, TDCreditSignTable.metaData })
                 m.onParse(Resources.Load<TextAsset>("Table/" + m.tableName).bytes);
