@@ -110,10 +110,10 @@ namespace Ixberex
             TSingleton<EventSystem>.S.Register(CreditEventID.OnCreditTaskRewardGet, OnCreditTaskRewardGet);
         }
 
-        // The mission's bonus is the server's.
+        // args: the mission id and the bonus to credit.
         private void OnCreditTaskRewardGet(int key, params object[] args)
         {
-            TSingleton<CreditServerMgr>.S.MissionSubmit(args[0].ToString());
+            TSingleton<CreditServerMgr>.S.MissionSubmit(args[0].ToString(), (int)args[1]);
         }
     }
 }

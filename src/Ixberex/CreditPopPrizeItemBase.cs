@@ -12,6 +12,10 @@ namespace Ixberex
 		[SerializeField]
 		private Text m_TxtCount;
 
+		// The big coin's mission ("daily_dropcoin") answers with the reward panel, the small ones' with a float message.
+		[SerializeField]
+		private string m_MissionId = "daily_popcoin";
+
 		private int m_Reward;
 
 		private bool m_Clicked;
@@ -45,7 +49,7 @@ namespace Ixberex
 				return;
 			}
 			m_Clicked = true;
-			TSingleton<CreditServerMgr>.S.MissionSubmit("daily_popcoin", m_Reward);
+			TSingleton<CreditServerMgr>.S.MissionSubmit(m_MissionId, m_Reward);
 			Hide();
 		}
 	}

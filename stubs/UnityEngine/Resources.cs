@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Resources.Load over <dataPath>/Resources (prefab/asset descriptions in
 // <path>.json, text assets in .txt/.bytes, blank placeholders for sprites and audio), TextAsset, Sprite, AudioClip.
+// A reference field's {"prefab": {...}} is a prefab asset of its own, outside the tree.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -161,6 +162,11 @@ namespace UnityEngine
                 return l;
             }
             if (typeof(ScriptableObject).IsAssignableFrom(t)) return Build(v, name);
+            if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) && v.Keys.Contains("prefab"))
+            {
+                var p = (GameObject)Build(v["prefab"], name);
+                return t == typeof(GameObject) ? p : (object)p.GetComponent(t);
+            }
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 var ch = new GameObject(name);

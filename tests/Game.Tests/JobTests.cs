@@ -79,7 +79,7 @@ namespace Game.Tests
             Assert.InRange(reward, level * 9 / 10, level);
             var close = run.Section("click LevelPassPanel/m_BtnClose");
             Assert.Contains("- UIRoot/PanelRoot/LevelPassPanel/m_BtnClose", close);
-            Assert.True(run.Num("MainPanel/m_TxtCoins", close) > coins, close);
+            Assert.Equal(coins + reward, run.Num("MainPanel/m_TxtCoins", close));
             Assert.Contains("+ BallMgr/BallPre at (125.0, 0.0, 0.0)", run.Section("touch move 175"));
 
             var video = GameRun.LoggedIn();
@@ -205,13 +205,19 @@ namespace Game.Tests
         {
             var run = GameRun.LoggedIn();
             run.Play("wait 6", "key F1", "click CreditWheelPanel/m_BtnWheel", "wait 4.4", "wait 0.4");
-            Assert.Contains("+ UIRoot/PanelRoot/CreditWheelPanel/m_BtnWheel [button]", run.Section("key F1"));
+            var open = run.Section("key F1", "click");
+            Assert.Contains("+ UIRoot/PanelRoot/CreditWheelPanel/m_BtnWheel [button]", open);
+            var wheel = GameRun.Table("CreditWheel").Where(l => l.Trim() != "").ToArray();
+            int tips = Array.IndexOf(wheel[0].Split('\t'), "tips");
+            Assert.Equal(wheel.Skip(1).Select(l => "+ UIRoot/PanelRoot/CreditWheelPanel/m_TrsItemParent/m_ObjItemBase(Clone)/m_TxtTips \"" + l.Split('\t')[tips] + "\""),
+                open.Replace("\r", "").Split('\n').Where(l => l.Contains("m_ObjItemBase")));
             var spin = run.Section("click CreditWheelPanel/m_BtnWheel", "wait");
-            Assert.Contains("PlayAd", spin);
             Assert.Contains("m_LeftTimeTxt \"03:00\"", spin);
+            var row = wheel[1 + int.Parse(System.Text.RegularExpressions.Regex.Match(spin, @"PlayAd .*\r?\n(\d+)").Groups[1].Value)].Split('\t');
             Assert.DoesNotContain("获得", run.Section("wait 4.4", "wait 0.4"));
             var done = run.Section("wait 0.4");
-            Assert.True(done.Contains("m_ShowMsg \"获得") || done.Contains("+ UIRoot/PanelRoot/MainPanel/m_TxtCoins"), done);
+            if (row[1] == "Redpack") Assert.True(run.Num("MainPanel/m_TxtCoins", done) > run.Num("MainPanel/m_TxtCoins", run.Section("wait 6", "key")), done);
+            else Assert.Contains("m_ShowMsg \"获得<color=#" + (row[1] == "AnyBall" ? "266fe8" : "31c041") + "FF>" + row[tips] + "</color>\"", done);
         }
 
         [Fact]
@@ -275,8 +281,14 @@ namespace Game.Tests
         public void PopPrizePanelOpensOnF4()
         {
             var run = GameRun.LoggedIn();
-            run.Play("wait 6", "key F4", "wait 0.5", "tree CreditPopPrizePanel");
-            Assert.StartsWith("> tree CreditPopPrizePanel\nCreditPopPrizePanel", run.Section("tree CreditPopPrizePanel").Replace("\r", ""));
+            const string Pop = "CreditPopPrizePanel/";
+            run.Play("wait 6", "key F4", "wait 0.5", "click " + Pop + "Coin1/m_BtnCoin", "click " + Pop + "Coin5/m_BtnCoin", "click GetPropertyPanel/m_BtnClose", "tree PanelRoot",
+                "touch down 0", "touch move 175", "touch up 175", "wait 1");
+            var shown = run.Section("wait 0.5", "click");
+            Assert.Contains("Msg \"金币+" + run.Num(Pop + "Coin1/m_TxtCount", shown) + "\"", run.Section("click " + Pop + "Coin1"));
+            Assert.Equal("\"获得" + run.Num(Pop + "Coin5/m_TxtCount", shown) + "金豆\"", run.Shown("GetPropertyPanel/m_TxtCount", run.Section("click " + Pop + "Coin5")));
+            Assert.DoesNotContain("CreditPopPrizePanel", run.Section("tree PanelRoot", "touch"));
+            Assert.Contains("+ BallMgr/BallPre at (0.0, 0.0, 0.0)", run.Section("wait 1"));
         }
 
         [Fact]

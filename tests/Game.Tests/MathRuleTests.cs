@@ -20,6 +20,8 @@ namespace Game.Tests
             Assert.Equal("2.5 Q", BigIntToShortHelper.BigToShortString(B("2500000000000000"), " "));
             Assert.Equal("12.3 Million", BigIntToShortHelper.BigToShortString(B("12345678"), " ", BigIntToShortHelper.ShortType.LongLine));
             Assert.Equal(12.3f, BigIntToShortHelper.BigToShortFloat(B("12345678")));
+            Assert.Equal("2.0G", BigIntToShortHelper.BigToShortString(B("2000000000000000000000000000000000")));
+            Assert.Equal("2.0 GG", BigIntToShortHelper.BigToShortString(B("2000000000000000000000000000000000"), " ", BigIntToShortHelper.ShortType.LongLine));
         }
 
         [Fact]

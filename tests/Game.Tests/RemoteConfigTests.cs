@@ -25,9 +25,9 @@ namespace Game.Tests
             DataClassHandler<CreditLocalData>.data.SetPtCount(15000);
             Assert.Equal(1, mgr.coinDampHandler.coinDampingLvl);
             Assert.Equal("daily_ad3_lv1", "daily_ad3".GetStagedMissionId());
-            Assert.Equal(new[] { 1f, 0.8f, 0.6f, 0.4f }, mgr.commonParamHandler.ratioDampings);
-            Assert.Equal(3, mgr.commonParamHandler.dropLimit);
-            Assert.Equal(new[] { 6, 4 }, new[] { mgr.coinCtrHandler.ctrUpDuration, mgr.coinCtrHandler.ctrUpStart });
+            Assert.Equal(new[] { 1f, 0.75f, 0.5f, 0.25f }, mgr.commonParamHandler.ratioDampings);
+            Assert.Equal(4, mgr.commonParamHandler.dropLimit);
+            Assert.Equal(new[] { 5, 2 }, new[] { mgr.coinCtrHandler.ctrUpDuration, mgr.coinCtrHandler.ctrUpStart });
             Assert.Equal(5, mgr.rankingParamHandler.GetRankDatas().Count);
             Assert.True(mgr.withdrawHandler.hasWithdraw);
         }

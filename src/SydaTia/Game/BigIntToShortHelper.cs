@@ -45,9 +45,9 @@ namespace SydaTia.Game
 			{
 				if (showtype == ShortType.ShortLine)
 				{
-					return GetString(num, m_Nonillion, "G", seq);
+					return GetString(num, m_M, "G", seq);
 				}
-				return GetString(num, m_Nonillion, "GG", seq);
+				return GetString(num, m_M, "GG", seq);
 			}
 			if (num > m_Nonillion)
 			{

@@ -117,7 +117,7 @@ namespace SydaTia.Game
 				.Show("LevelPassInter");
 			// The base reward is claimed through the task event keyed "levelup_coin_old". The
 			// video path submits the same key with the doubled amount.
-			TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditTaskRewardGet, "levelup_coin_old");
+			TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditTaskRewardGet, "levelup_coin_old", coinNum);
 			TMonoSingleton<BallMgr>.S.GameResume();
 		}
 
