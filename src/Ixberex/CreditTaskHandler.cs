@@ -64,7 +64,6 @@ namespace Ixberex
 
 		protected override void OnEventTrigger(int key, params object[] args)
 		{
-			m_Recorder.AddCurrent (1);
 			base.OnEventTrigger (key, args);
 		}
 
@@ -89,7 +88,7 @@ namespace Ixberex
 				return;
 			}
 
-			TSingleton<EventSystem>.S.Send (CreditEventID.OnCreditTaskTrigger);
+			TSingleton<EventSystem>.S.Send (CreditEventID.OnCreditTaskTrigger, m_Recorder.GetTaskType());
 		}
 	}
 }

@@ -40,6 +40,46 @@ namespace Game.Tests
             Assert.Equal(250f, ball.transform.localPosition.x, 3);
         }
 
+        // A special ball taken while the next ball still appears puts that ball back; a pause right after
+        // a resume stops its spawn; an appear animation schedules no more callbacks once it is over.
+        [Fact]
+        public void SpawnsLeaveNoBallOrTimerBehind()
+        {
+            BallMgr mgr = TMonoSingleton<BallMgr>.S;
+            mgr.Init();
+            RuleEnv.Frames(() => Private(mgr, "m_CurBallInHand") != null);
+            EasyTouch.RaiseTouch("down", new Vector2(0, 500));
+            EasyTouch.RaiseTouch("move", new Vector2(350, 500));
+            EasyTouch.RaiseTouch("up", new Vector2(350, 500));
+            for (int i = 0; i < 17; i++) EngineLoop.Step(1f / 30f);
+            mgr.LoadAnyBall();
+            for (int i = 0; i < 30; i++) EngineLoop.Step(1f / 30f);
+            Assert.IsType<AnyBall>(Private(mgr, "m_CurBallInHand"));
+            Assert.Single(mgr.GetComponentsInChildren<BallBase>(), b => b.GetType() == typeof(BallBase));
+            for (int i = 0; i < 90; i++) EngineLoop.Step(1f / 30f);
+            Assert.Empty((System.Collections.IList)typeof(Timer).GetField("m_Items", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TMonoSingleton<Timer>.S));
+
+            mgr.GameOver();
+            mgr.GameResume();
+            EngineLoop.Step(0.3f);
+            mgr.GamePause();
+            for (int i = 0; i < 60; i++) EngineLoop.Step(1f / 30f);
+            Assert.Null(Private(mgr, "m_CurBallInHand"));
+        }
+
+        // A destroyed ball button no longer listens for chance changes.
+        [Fact]
+        public void DestroyedBallButtonStopsListening()
+        {
+            GameObject panel = Object.Instantiate(Resources.Load<GameObject>("UI/Panels/GamePanel/GamingPanel/GamingPanel"));
+            EngineLoop.Step(1f / 30f);
+            Assert.True(TSingleton<EventSystem>.S.Send(EventID.OnUseAnyBall));
+            Object.Destroy(panel);
+            EngineLoop.Step(1f / 30f);
+            Assert.False(TSingleton<EventSystem>.S.Send(EventID.OnUseAnyBall));
+            Assert.False(TSingleton<EventSystem>.S.Send(EventID.OnUseForceBall));
+        }
+
         [Fact]
         public void CreateLevelStaysWithinBoundsOfMaxLevel()
         {

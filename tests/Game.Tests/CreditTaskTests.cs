@@ -45,14 +45,16 @@ namespace Game.Tests
             Assert.Equal(new[] { 300009, 300009, 300010, 300009 }, got);
         }
 
-        // A play-time task counts one per minute played.
+        // A play-time task counts one per minute played, and no other task's trigger.
         [Fact]
         public void PlayTimeTaskCountsMinutes()
         {
-            TDCreditTaskTable.Parse(RuleEnv.Table("id,serverId,type,target,canDouble,title", "1,daily_play,CheckPlayTime,5,0,a"));
+            TDCreditTaskTable.Parse(RuleEnv.Table("id,serverId,type,target,canDouble,title", "1,daily_play,CheckPlayTime,5,0,a", "2,daily_ad3,CheckAdShow,3,1,b"));
             DataClassHandler<CreditLocalData>.data.taskData.StartTasks();
+            TSingleton<EventSystem>.S.Send(CreditEventID.OnCreditTaskTrigger, CreditTaskType.CheckAdShow);
+            Assert.Equal(new[] { 0, 1 }, new[] { Daily(1).current, Daily(2).current });
             for (int i = 0; i < 61; i++) EngineLoop.Step(1f);
-            Assert.Equal(1, Daily(1).current);
+            Assert.Equal(new[] { 1, 1 }, new[] { Daily(1).current, Daily(2).current });
         }
 
         [Fact]

@@ -37,6 +37,23 @@ namespace Game.Tests
             Assert.Equal("0", FormulaCaculator.CalcFormulaVal(1, 3, null).ToString());
         }
 
+        // A device whose decimal separator is a comma gets the same short values and formula results.
+        [Fact]
+        public void ShortFloatAndFormulasIgnoreTheDeviceDecimalComma()
+        {
+            BigInteger[] a3 = { B("1"), B("9"), B("0") }, a4 = { B("0"), B("1") };
+            string t3 = FormulaCaculator.CalcFormulaVal(3, 10, a3).ToString(), t4 = FormulaCaculator.CalcFormulaVal(4, 200, a4).ToString();
+            System.Globalization.CultureInfo old = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(12.3f, BigIntToShortHelper.BigToShortFloat(B("12345678")));
+                Assert.Equal(t3, FormulaCaculator.CalcFormulaVal(3, 10, a3).ToString());
+                Assert.Equal(t4, FormulaCaculator.CalcFormulaVal(4, 200, a4).ToString());
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = old; }
+        }
+
         [Fact]
         public void DecimalToFractionReducesAndKeepsSign()
         {

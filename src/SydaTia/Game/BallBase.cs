@@ -69,7 +69,7 @@ namespace SydaTia.Game
             this.CallWithDelay(() => {
                 if (gameObject.activeInHierarchy)
                 {
-                    PlayAnim(AnimType.Idle, null, 1);
+                    m_Anim.SetInteger("State", (int)AnimType.Idle);
                     m_Anim.speed = 1;
                     if (onFinish != null)
                         onFinish();

@@ -128,6 +128,9 @@ namespace SydaTia.Game
             {
                 ballCom.Appear(1, true, () =>
                 {
+                    // A ball that came into hand while this one appeared is put back, not left behind.
+                    if (m_CurBallInHand != null)
+                        TMonoSingleton<AutumnPoolMgr>.S.Recycle(m_CurBallInHand.gameObject);
                     m_CurBallInHand = ballCom;
                     ShowGuideLine(true);
                 });
@@ -151,6 +154,9 @@ namespace SydaTia.Game
             {
                 ballCom.Appear(1, true, () =>
                 {
+                    // A ball that came into hand while this one appeared is put back, not left behind.
+                    if (m_CurBallInHand != null)
+                        TMonoSingleton<AutumnPoolMgr>.S.Recycle(m_CurBallInHand.gameObject);
                     m_CurBallInHand = ballCom;
                     ShowGuideLine(true);
                 });
@@ -354,7 +360,7 @@ namespace SydaTia.Game
             isGamePause = false;
             EnableAllCheckCol(true);
             if (m_CurBallInHand == null)
-                TMonoSingleton<Timer>.S.Post2Scale(
+                createTimer = TMonoSingleton<Timer>.S.Post2Scale(
                     i =>
                     {
                         if (m_CurBallInHand == null)

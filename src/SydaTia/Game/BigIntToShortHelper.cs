@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Ixberex;
 
@@ -150,7 +151,7 @@ namespace SydaTia.Game
 		{
 			string input = Regex.Replace(BigToShortString(num), "[A-Z]", "");
 			float result = 0f;
-			float.TryParse(input, out result);
+			float.TryParse(input, NumberStyles.Float, CultureInfo.InvariantCulture, out result);
 			return result;
 		}
 	}

@@ -50,6 +50,12 @@ namespace SydaTia.Game
             UpdateUI();
         }
 
+        private void OnDestroy()
+        {
+            TSingleton<EventSystem>.S.UnRegister<CreditEventID>(CreditEventID.OnJackPotActDone, OnJackpotActDone);
+            TSingleton<EventSystem>.S.UnRegister<CreditEventID>(CreditEventID.OnActValueChanged, OnActValueChanged);
+        }
+
         private void OnActValueChanged(int key, params object[] param)
         {
             UpdateUI();

@@ -100,7 +100,7 @@ namespace SydaTia.Game
 
 			if (M_JPdata.m_Taskid < 36)
 			{
-				M_JPdata = DataClassHandler<CreditJackpotData>.data.GetCreditJPTaskDatas()[++M_JPdata.m_Taskid];
+				M_JPdata = DataClassHandler<CreditJackpotData>.data.GetCreditJPTaskDatas()[M_JPdata.m_Taskid + 1];
 				UpdateUI();
 			}
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Ixberex;
 
@@ -46,7 +47,7 @@ namespace SydaTia.Game
 				}
 				// The power is worked out in float and then passed through its string form.
 				float a = Mathf.Pow((float)(lvl + 1), float.Parse(args[1].ToString()));
-				bigInteger = (new BigInteger(a.ToString()) + args[2]) * args[0];
+				bigInteger = (new BigInteger(a.ToString(CultureInfo.InvariantCulture)) + args[2]) * args[0];
 				break;
 			}
 			// 公式代码：第Lvl*(4*N^3+6*N^2+4*N+1)+A|N=0~Lvl
@@ -60,7 +61,7 @@ namespace SydaTia.Game
 				for (int num = lvl; num >= 0; num--)
 				{
 					float a = (float)(4 * Mathf.Pow((float)num, 3) + 6 * Mathf.Pow((float)num, 2) + 4 * num + 1);
-					bigInteger += args[1] * new BigInteger(a.ToString());
+					bigInteger += args[1] * new BigInteger(a.ToString(CultureInfo.InvariantCulture));
 				}
 				bigInteger += args[0];
 				break;

@@ -24,6 +24,11 @@ namespace SydaTia.Game
             TSingleton<EventSystem>.S.Register<EventID>(EventID.OnUseAnyBall, RefreshUI);
             RefreshUI(0);
         }
+        void OnDestroy()
+        {
+            TSingleton<EventSystem>.S.UnRegister<EventID>(EventID.OnUseForceBall, RefreshUI);
+            TSingleton<EventSystem>.S.UnRegister<EventID>(EventID.OnUseAnyBall, RefreshUI);
+        }
         private void RefreshUI(int key, params object[] args)
         {
             // A zero counter swaps the number for the ad badge, showing that a click will play an

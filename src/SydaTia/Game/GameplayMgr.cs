@@ -176,7 +176,7 @@ namespace SydaTia.Game
                     long.TryParse(lastTime, out currStamp);
                     DateTime newDateTime = startTime.AddMilliseconds(currStamp);
 
-                    int totalSeconds = (int)(DateTime.Now - newDateTime).TotalSeconds;
+                    int totalSeconds = (int)(DateTime.UtcNow - newDateTime).TotalSeconds;
 
                     Log.i(totalSeconds);
 
