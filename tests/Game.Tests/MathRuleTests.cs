@@ -1,3 +1,4 @@
+using System.Globalization;
 using Ixberex;
 using SydaTia.Game;
 using UnityEngine;
@@ -43,15 +44,15 @@ namespace Game.Tests
         {
             BigInteger[] a3 = { B("1"), B("9"), B("0") }, a4 = { B("0"), B("1") };
             string t3 = FormulaCaculator.CalcFormulaVal(3, 10, a3).ToString(), t4 = FormulaCaculator.CalcFormulaVal(4, 200, a4).ToString();
-            System.Globalization.CultureInfo old = System.Globalization.CultureInfo.CurrentCulture;
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            CultureInfo old = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             try
             {
                 Assert.Equal(12.3f, BigIntToShortHelper.BigToShortFloat(B("12345678")));
                 Assert.Equal(t3, FormulaCaculator.CalcFormulaVal(3, 10, a3).ToString());
                 Assert.Equal(t4, FormulaCaculator.CalcFormulaVal(4, 200, a4).ToString());
             }
-            finally { System.Globalization.CultureInfo.CurrentCulture = old; }
+            finally { CultureInfo.CurrentCulture = old; }
         }
 
         [Fact]
