@@ -34,8 +34,8 @@ namespace Ixberex
 
 		private static CreditHttpConfig LoadInstance()
 		{
-			Object temp = Resources.Load(ResourcesPath2Path(CREDIT_HTTP_CONFIG_PATH));
-			if (temp == null)
+			Object asset = Resources.Load(ResourcesPath2Path(CREDIT_HTTP_CONFIG_PATH));
+			if (asset == null)
 			{
 				// Returns null here, so S tries the load again on the next access, and the static
 				// getters throw while the asset is missing.
@@ -43,7 +43,7 @@ namespace Ixberex
 				return null;
 			}
 
-			s_Instance = temp as CreditHttpConfig;
+			s_Instance = asset as CreditHttpConfig;
 
 			return s_Instance;
 		}

@@ -33,8 +33,8 @@ namespace Ixberex
 				{
 					if (i < m_Coins.Length - 1)
 					{
-						int num = RandomHelper.Range(1, 4) * 10;
-						m_Coins[i].Show(CreditUtils.GetStagedRewardAmount(num));
+						int amount = RandomHelper.Range(1, 4) * 10;
+						m_Coins[i].Show(CreditUtils.GetStagedRewardAmount(amount));
 						m_Coins[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(m_Coins[i].rectTransform().anchoredPosition.x, RandomHelper.Range(-500f, -50f));
 					}
 					else
@@ -68,14 +68,14 @@ namespace Ixberex
 
 		private float AppropDifferScreenY(float y)
 		{
-			if ((float)Screen.height * 1f / (float)Screen.width > 2f)
+			if ((float)Screen.height / Screen.width > 2f)
 			{
-				RectTransform component = TMonoSingleton<UIMgr>.S.uiRoot.panelRoot.GetComponent<RectTransform>();
-				y -= (float)((int)component.offsetMax.y);
+				RectTransform panelRootRect = TMonoSingleton<UIMgr>.S.uiRoot.panelRoot.GetComponent<RectTransform>();
+				y -= (int)panelRootRect.offsetMax.y;
 			}
-			CanvasScaler component2 = TMonoSingleton<UIMgr>.S.uiRoot.rootCanvas.GetComponent<CanvasScaler>();
-			float num = (float)Screen.width * 1f / component2.referenceResolution.x;
-			return (float)((int)(y * num));
+			CanvasScaler canvasScaler = TMonoSingleton<UIMgr>.S.uiRoot.rootCanvas.GetComponent<CanvasScaler>();
+			float scale = Screen.width / canvasScaler.referenceResolution.x;
+			return (int)(y * scale);
 		}
 	}
 }

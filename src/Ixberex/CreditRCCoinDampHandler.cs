@@ -46,10 +46,10 @@ namespace Ixberex
 			});
 		}
 
-		public void GetCoinDampingCache(int[] array)
+		public void GetCoinDampingCache(int[] dampings)
 		{
-			if (array != null && array.Length != 0) {
-				m_CachedCoinDamings = array;
+			if (dampings != null && dampings.Length != 0) {
+				m_CachedCoinDamings = dampings;
 			}
 
 			TSingleton<EventSystem>.S.Send (CreditEventID.OnCreditRemoteConfFetched_CoinDamp);

@@ -72,8 +72,8 @@ namespace Ixberex
 					return Helper.String2Int64(b.value).CompareTo(Helper.String2Int64(a.value));
 				});
 				m_LstView.SetDataCount(50);
-				int num = FindSelfRank();
-				m_TxtSelf.text = string.Format("我的排名:{0}", (num < 0) ? "未上榜" : num.ToString());
+				int selfRank = FindSelfRank();
+				m_TxtSelf.text = string.Format("我的排名:{0}", (selfRank < 0) ? "未上榜" : selfRank.ToString());
 			}, false, "coin");
 		}
 
@@ -101,12 +101,12 @@ namespace Ixberex
 
 		private void OnCellRenderer(Transform trsRoot, int index)
 		{
-			CreditRankItemBase component = trsRoot.GetComponent<CreditRankItemBase>();
-			if (component == null)
+			CreditRankItemBase rankItem = trsRoot.GetComponent<CreditRankItemBase>();
+			if (rankItem == null)
 			{
 				return;
 			}
-			component.SetItem(this, index, (index < m_LstRankDatas.Count) ? m_LstRankDatas[index] : null);
+			rankItem.SetItem(this, index, (index < m_LstRankDatas.Count) ? m_LstRankDatas[index] : null);
 		}
 	}
 }

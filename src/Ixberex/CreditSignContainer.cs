@@ -24,8 +24,7 @@ namespace Ixberex
 		{
 			for (int i = 0; i < m_SignViews.Length; i++)
 			{
-				int sigId = i;
-				m_SignViews[i].SetView(sigId);
+				m_SignViews[i].SetView(i);
 			}
 		}
 	}

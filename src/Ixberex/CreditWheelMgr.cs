@@ -22,10 +22,10 @@ namespace Ixberex
                     m_LstWeights.Add(weightSum);
                 }
             }
-            var _ri = RandomHelper.Range(0, m_LstWeights[m_LstWeights.Count - 1]);
+            var randomWeight = RandomHelper.Range(0, m_LstWeights[m_LstWeights.Count - 1]);
             for (int i = 0; i < m_LstWeights.Count; i++)
             {
-                if (_ri < m_LstWeights[i])
+                if (randomWeight < m_LstWeights[i])
                 {
                     if (i == 0 || i == 4)
                     {

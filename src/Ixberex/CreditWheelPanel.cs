@@ -77,15 +77,15 @@ namespace Ixberex
 
 		private void InitWheelContent()
 		{
-			float num = 360f / (float)m_WheelPiece;
+			float pieceAngle = 360f / m_WheelPiece;
 			for (int i = 0; i < m_WheelPiece; i++)
 			{
-				TDCreditWheel table = TDCreditWheelTable.dataList[i];
-				GameObject gameObject = UnityEngine.Object.Instantiate(m_ObjItemBase, m_TrsItemParent);
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, num * (float)i + m_Offset));
-				gameObject.GetComponent<CreditWheelItemBase>().UpdateItem(this, table, i);
-				m_ObjItems.Add(gameObject);
+				TDCreditWheel wheelConf = TDCreditWheelTable.dataList[i];
+				GameObject item = UnityEngine.Object.Instantiate(m_ObjItemBase, m_TrsItemParent);
+				item.transform.localPosition = Vector3.zero;
+				item.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, pieceAngle * i + m_Offset));
+				item.GetComponent<CreditWheelItemBase>().UpdateItem(this, wheelConf, i);
+				m_ObjItems.Add(item);
 			}
 		}
 
@@ -125,9 +125,9 @@ namespace Ixberex
 			}
 			m_LeftTimeTxt.gameObject.SetActive(true);
 			m_BtnWheel.interactable = false;
-			int num = (int)(DataClassHandler<GameData>.data.GetStampWheel() - long.Parse(CustomExtensions.GetTimeStampUniSec()));
-			m_LeftTimeTxt.text = DateFormatHelper.FormatTime(num, false);
-			if (num <= 0)
+			int leftSeconds = (int)(DataClassHandler<GameData>.data.GetStampWheel() - long.Parse(CustomExtensions.GetTimeStampUniSec()));
+			m_LeftTimeTxt.text = DateFormatHelper.FormatTime(leftSeconds, false);
+			if (leftSeconds <= 0)
 			{
 				TMonoSingleton<Timer>.S.Cancel(m_CancleID);
 				m_CancleID = -1;
@@ -137,38 +137,38 @@ namespace Ixberex
 			}
             m_CancleID = TMonoSingleton<Timer>.S.Post2Scale(delegate
             {
-                int num2 = (int)(DataClassHandler<GameData>.data.GetStampWheel() - long.Parse(CustomExtensions.GetTimeStampUniSec()));
-                if (num2 <= 0)
+                int secondsLeft = (int)(DataClassHandler<GameData>.data.GetStampWheel() - long.Parse(CustomExtensions.GetTimeStampUniSec()));
+                if (secondsLeft <= 0)
                 {
                     TMonoSingleton<Timer>.S.Cancel(m_CancleID);
                     m_CancleID = -1;
                     m_LeftTimeTxt.gameObject.SetActive(false);
                     m_BtnWheel.interactable = true;
                 }
-                m_LeftTimeTxt.text = DateFormatHelper.FormatTime(num2, false);
+                m_LeftTimeTxt.text = DateFormatHelper.FormatTime(secondsLeft, false);
             }, 0.5f, -1);
         }
 
 		private void GoWheeling(bool free = true)
 		{
 			m_IsWheeling = true;
-			float num = 360f / (float)m_WheelPiece;
+			float pieceAngle = 360f / m_WheelPiece;
 			m_RewardId = TSingleton<CreditWheelMgr>.S.GetRandomTarId();
 			Log.i(m_RewardId);
 			float eulerZ = m_TrsItemParent.eulerAngles.z;
-			m_TrsItemParent.DORotate(new Vector3(0f, 0f, (float)(360 * UnityEngine.Random.Range(4, 7)) - (float)m_RewardId * num - m_Offset), 4.5f, RotateMode.FastBeyond360).OnUpdate(delegate
+			m_TrsItemParent.DORotate(new Vector3(0f, 0f, 360 * UnityEngine.Random.Range(4, 7) - m_RewardId * pieceAngle - m_Offset), 4.5f, RotateMode.FastBeyond360).OnUpdate(delegate
 			{
 				float z = m_TrsItemParent.eulerAngles.z;
-				float num2 = 0f;
+				float rotated = 0f;
 				if (z >= eulerZ)
 				{
-					num2 = z - eulerZ;
+					rotated = z - eulerZ;
 				}
 				else
 				{
-					num2 = 360f - eulerZ + z;
+					rotated = 360f - eulerZ + z;
 				}
-				if (num2 >= 35f)
+				if (rotated >= 35f)
 				{
 					eulerZ = m_TrsItemParent.eulerAngles.z;
 				}
@@ -181,25 +181,24 @@ namespace Ixberex
 		
 		private void OnWheelComplete()
 		{
-			TDCreditWheel tDCreditWheel = TDCreditWheelTable.dataList[m_RewardId];
-			if (tDCreditWheel.amount > 0)
+			TDCreditWheel wheelConf = TDCreditWheelTable.dataList[m_RewardId];
+			if (wheelConf.amount > 0)
 			{
-				WheelRewardType stringEnum = tDCreditWheel.type.GetStringEnum<WheelRewardType>();
-				switch (stringEnum)
+				switch (wheelConf.type.GetStringEnum<WheelRewardType>())
 				{
 				case WheelRewardType.Redpack:
 				{
-					int num = PlayerInfoMgr.GetCoinByTable(CoinScene.WheelRedPag);
-					TSingleton<CreditServerMgr>.S.MissionSubmit("wheel_coin", num, 0);
+					int coin = PlayerInfoMgr.GetCoinByTable(CoinScene.WheelRedPag);
+					TSingleton<CreditServerMgr>.S.MissionSubmit("wheel_coin", coin, 0);
 					break;
 				}
 				case WheelRewardType.AnyBall:
-					m_PopMsg.ShowMsg("266fe8", tDCreditWheel.tips);
-					DataClassHandler<GameData>.data.gamingData.AddAnyBallChance(tDCreditWheel.amount);
+					m_PopMsg.ShowMsg("266fe8", wheelConf.tips);
+					DataClassHandler<GameData>.data.gamingData.AddAnyBallChance(wheelConf.amount);
 					break;
 				case WheelRewardType.ForceBall:
-					m_PopMsg.ShowMsg("31c041", tDCreditWheel.tips);
-					DataClassHandler<GameData>.data.gamingData.AddForceBallChance(tDCreditWheel.amount);
+					m_PopMsg.ShowMsg("31c041", wheelConf.tips);
+					DataClassHandler<GameData>.data.gamingData.AddForceBallChance(wheelConf.amount);
 					break;
 				}
 				AdDisplayer.Builder().SetPlacementID("MainInter").Show("CreditWheelInter");
