@@ -5,7 +5,7 @@ namespace SydaTia.Game
 {
 public class TDAchievementType
 {
-	private EInt m_Id = (EInt)0;
+	private EInt m_Id = 0;
 
 	private string m_Process;
 
@@ -38,15 +38,15 @@ public class TDAchievementType
 	{
 		while (true)
 		{
-			int num = dataR.MoreFieldOnRow();
-			if (num == -1)
+			int column = dataR.MoreFieldOnRow();
+			if (column == -1)
 			{
 				break;
 			}
-			switch (filedIndex[num])
+			switch (filedIndex[column])
 			{
 			case 0:
-				m_Id = (EInt)dataR.ReadInt();
+				m_Id = dataR.ReadInt();
 				break;
 			case 1:
 				m_Process = dataR.ReadString();

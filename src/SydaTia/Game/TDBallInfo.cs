@@ -6,15 +6,15 @@ namespace SydaTia.Game
 {
 public class TDBallInfo
 {
-	private EInt m_Id = (EInt)0;
+	private EInt m_Id = 0;
 
 	private string m_ColliderOffset;
 
-	private EFloat m_Radius = (EFloat)0f;
+	private EFloat m_Radius = 0f;
 
-	private EFloat m_Mass = (EFloat)0f;
+	private EFloat m_Mass = 0f;
 
-	private EInt m_SizeRate = (EInt)0;
+	private EInt m_SizeRate = 0;
 
 	public void Reset()
 	{
@@ -100,27 +100,27 @@ public class TDBallInfo
 	{
 		while (true)
 		{
-			int num = dataR.MoreFieldOnRow();
-			if (num == -1)
+			int column = dataR.MoreFieldOnRow();
+			if (column == -1)
 			{
 				break;
 			}
-			switch (filedIndex[num])
+			switch (filedIndex[column])
 			{
 			case 0:
-				m_Id = (EInt)dataR.ReadInt();
+				m_Id = dataR.ReadInt();
 				break;
 			case 1:
 				m_ColliderOffset = dataR.ReadString();
 				break;
 			case 2:
-				m_Radius = (EFloat)dataR.ReadFloat();
+				m_Radius = dataR.ReadFloat();
 				break;
 			case 3:
-				m_Mass = (EFloat)dataR.ReadFloat();
+				m_Mass = dataR.ReadFloat();
 				break;
 			case 4:
-				m_SizeRate = (EInt)dataR.ReadInt();
+				m_SizeRate = dataR.ReadInt();
 				break;
 			}
 		}

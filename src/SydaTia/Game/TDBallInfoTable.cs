@@ -57,13 +57,13 @@ public static class TDBallInfoTable
 	/// </summary>
 	private static void OnAddRow(TDBallInfo memberInstance)
 	{
-		int num = memberInstance.id;
-		if (m_DataCache.ContainsKey(num))
+		int id = memberInstance.id;
+		if (m_DataCache.ContainsKey(id))
 		{
-			Log.e(string.Format("Invaild,  TDBallInfoTable Id already exists {0}", num));
+			Log.e(string.Format("Invaild,  TDBallInfoTable Id already exists {0}", id));
 			return;
 		}
-		m_DataCache.Add(num, memberInstance);
+		m_DataCache.Add(id, memberInstance);
 		m_DataList.Add(memberInstance);
 	}
 
@@ -100,7 +100,7 @@ public static class TDBallInfoTable
 		{
 			return m_DataCache[key];
 		}
-		Log.w(string.Format("Can't find key {0} in TDBallInfo", (object)key));
+		Log.w(string.Format("Can't find key {0} in TDBallInfo", key));
 		return null;
 	}
 }

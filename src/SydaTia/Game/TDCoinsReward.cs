@@ -5,17 +5,17 @@ namespace SydaTia.Game
 {
 public class TDCoinsReward
 {
-	private EInt m_Id = (EInt)0;
+	private EInt m_Id = 0;
 
-	private EInt m_Range = (EInt)0;
+	private EInt m_Range = 0;
 
-	private EInt m_Level = (EInt)0;
+	private EInt m_Level = 0;
 
-	private EInt m_Collect = (EInt)0;
+	private EInt m_Collect = 0;
 
-	private EInt m_Combo = (EInt)0;
+	private EInt m_Combo = 0;
 
-	private EInt m_Wheel = (EInt)0;
+	private EInt m_Wheel = 0;
 
 	public void Reset()
 	{
@@ -76,30 +76,30 @@ public class TDCoinsReward
 	{
 		while (true)
 		{
-			int num = dataR.MoreFieldOnRow();
-			if (num == -1)
+			int column = dataR.MoreFieldOnRow();
+			if (column == -1)
 			{
 				break;
 			}
-			switch (filedIndex[num])
+			switch (filedIndex[column])
 			{
 			case 0:
-				m_Id = (EInt)dataR.ReadInt();
+				m_Id = dataR.ReadInt();
 				break;
 			case 1:
-				m_Range = (EInt)dataR.ReadInt();
+				m_Range = dataR.ReadInt();
 				break;
 			case 2:
-				m_Level = (EInt)dataR.ReadInt();
+				m_Level = dataR.ReadInt();
 				break;
 			case 3:
-				m_Collect = (EInt)dataR.ReadInt();
+				m_Collect = dataR.ReadInt();
 				break;
 			case 4:
-				m_Combo = (EInt)dataR.ReadInt();
+				m_Combo = dataR.ReadInt();
 				break;
 			case 5:
-				m_Wheel = (EInt)dataR.ReadInt();
+				m_Wheel = dataR.ReadInt();
 				break;
 			}
 		}

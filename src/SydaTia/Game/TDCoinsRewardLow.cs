@@ -9,17 +9,17 @@ namespace SydaTia.Game
 	/// </summary>
 	public class TDCoinsRewardLow
 	{
-		private EInt m_Id = (EInt)0;
+		private EInt m_Id = 0;
 
-		private EInt m_Range = (EInt)0;
+		private EInt m_Range = 0;
 
-		private EInt m_Level = (EInt)0;
+		private EInt m_Level = 0;
 
-		private EInt m_Collect = (EInt)0;
+		private EInt m_Collect = 0;
 
-		private EInt m_Combo = (EInt)0;
+		private EInt m_Combo = 0;
 
-		private EInt m_Wheel = (EInt)0;
+		private EInt m_Wheel = 0;
 
 		public void Reset()
 		{
@@ -29,7 +29,7 @@ namespace SydaTia.Game
 		{
 			get
 			{
-				return (int)m_Id;
+				return m_Id;
 			}
 		}
 
@@ -37,7 +37,7 @@ namespace SydaTia.Game
 		{
 			get
 			{
-				return (int)m_Range;
+				return m_Range;
 			}
 		}
 
@@ -45,7 +45,7 @@ namespace SydaTia.Game
 		{
 			get
 			{
-				return (int)m_Level;
+				return m_Level;
 			}
 		}
 
@@ -53,7 +53,7 @@ namespace SydaTia.Game
 		{
 			get
 			{
-				return (int)m_Collect;
+				return m_Collect;
 			}
 		}
 
@@ -61,7 +61,7 @@ namespace SydaTia.Game
 		{
 			get
 			{
-				return (int)m_Combo;
+				return m_Combo;
 			}
 		}
 
@@ -69,7 +69,7 @@ namespace SydaTia.Game
 		{
 			get
 			{
-				return (int)m_Wheel;
+				return m_Wheel;
 			}
 		}
 
@@ -79,33 +79,33 @@ namespace SydaTia.Game
 		/// </summary>
 		public void ReadRow(DataStreamReader dataR, int[] filedIndex)
 		{
-			int num;
+			int column;
 			while (true)
 			{
-				num = dataR.MoreFieldOnRow();
-				if (num == -1)
+				column = dataR.MoreFieldOnRow();
+				if (column == -1)
 				{
 					break;
 				}
-				switch (filedIndex[num])
+				switch (filedIndex[column])
 				{
 				case 0:
-					m_Id = (EInt)dataR.ReadInt();
+					m_Id = dataR.ReadInt();
 					break;
 				case 1:
-					m_Range = (EInt)dataR.ReadInt();
+					m_Range = dataR.ReadInt();
 					break;
 				case 2:
-					m_Level = (EInt)dataR.ReadInt();
+					m_Level = dataR.ReadInt();
 					break;
 				case 3:
-					m_Collect = (EInt)dataR.ReadInt();
+					m_Collect = dataR.ReadInt();
 					break;
 				case 4:
-					m_Combo = (EInt)dataR.ReadInt();
+					m_Combo = dataR.ReadInt();
 					break;
 				case 5:
-					m_Wheel = (EInt)dataR.ReadInt();
+					m_Wheel = dataR.ReadInt();
 					break;
 				}
 			}

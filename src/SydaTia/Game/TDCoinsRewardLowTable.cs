@@ -5,7 +5,7 @@ namespace SydaTia.Game
 {
 	public static class TDCoinsRewardLowTable
 	{
-		private static TDTableMetaData m_MetaData = new TDTableMetaData(new DTableOnParse(Parse), "CoinsRewardLow");
+		private static TDTableMetaData m_MetaData = new TDTableMetaData(Parse, "CoinsRewardLow");
 
 		private static Dictionary<int, TDCoinsRewardLow> m_DataCache = new Dictionary<int, TDCoinsRewardLow>();
 
@@ -66,13 +66,13 @@ namespace SydaTia.Game
 		/// </summary>
 		private static void OnAddRow(TDCoinsRewardLow memberInstance)
 		{
-			int num = memberInstance.id;
-			if (m_DataCache.ContainsKey(num))
+			int id = memberInstance.id;
+			if (m_DataCache.ContainsKey(id))
 			{
-				Log.e(string.Format("Invaild,  TDCoinsRewardLowTable Id already exists {0}", num));
+				Log.e(string.Format("Invaild,  TDCoinsRewardLowTable Id already exists {0}", id));
 				return;
 			}
-			m_DataCache.Add(num, memberInstance);
+			m_DataCache.Add(id, memberInstance);
 			m_DataList.Add(memberInstance);
 		}
 

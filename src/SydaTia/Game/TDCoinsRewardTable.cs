@@ -5,7 +5,7 @@ namespace SydaTia.Game
 {
 	public static class TDCoinsRewardTable
 	{
-		private static TDTableMetaData m_MetaData = new TDTableMetaData(new DTableOnParse(Parse), "CoinsReward");
+		private static TDTableMetaData m_MetaData = new TDTableMetaData(Parse, "CoinsReward");
 
 		private static Dictionary<int, TDCoinsReward> m_DataCache = new Dictionary<int, TDCoinsReward>();
 
@@ -66,13 +66,13 @@ namespace SydaTia.Game
 		/// </summary>
 		private static void OnAddRow(TDCoinsReward memberInstance)
 		{
-			int num = memberInstance.id;
-			if (m_DataCache.ContainsKey(num))
+			int id = memberInstance.id;
+			if (m_DataCache.ContainsKey(id))
 			{
-				Log.e(string.Format("Invaild,  TDCoinsRewardTable Id already exists {0}", num));
+				Log.e(string.Format("Invaild,  TDCoinsRewardTable Id already exists {0}", id));
 				return;
 			}
-			m_DataCache.Add(num, memberInstance);
+			m_DataCache.Add(id, memberInstance);
 			m_DataList.Add(memberInstance);
 		}
 
