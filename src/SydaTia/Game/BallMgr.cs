@@ -49,11 +49,11 @@ namespace SydaTia.Game
             EasyTouch.On_TouchUp += OnTouchUp;
             InitGameScene();
             m_GuideHand.transform.DOKill();
-            m_GuideHand.transform.SetLocalX(250);
+            m_GuideHand.transform.SetLocalX(m_XMax);
             // The hint hand sweeps between local x 250 and -250, 1.5 s each way, without end,
             // matching the drag limits m_XMax and m_XMin. It is killed and hidden on the first
             // touch.
-            m_GuideHand.transform.DOLocalMoveX(-250, 1.5f).SetEase(Ease.InSine).SetLoops(-1,LoopType.Yoyo);
+            m_GuideHand.transform.DOLocalMoveX(m_XMin, 1.5f).SetEase(Ease.InSine).SetLoops(-1,LoopType.Yoyo);
         }
 
         private void InitPool()

@@ -49,7 +49,7 @@ namespace SydaTia.Game
             m_TxtTarLevel.text = (DataClassHandler<GameData>.data.gamingData.chapter + 1).ToString();
             // 2500 progress points fill the bar, so 1250 gives 0.5. The slider clamps anything
             // above its maximum.
-            m_SldProgress.value = DataClassHandler<GameData>.data.gamingData.progressScore / 2500f ;
+            m_SldProgress.value = DataClassHandler<GameData>.data.gamingData.progressScore / (float)Define.LEVEL_EXP ;
             UpdateStar(DataClassHandler<GameData>.data.gamingData.chapter);
             // Texts are refreshed before the level pass panel opens on top.
             TMonoSingleton<UIMgr>.S.OpenPanel(UIID.LevelPassPanel);
@@ -62,7 +62,7 @@ namespace SydaTia.Game
         }
         private void OnExpChange(int key, params object[] args)
         {
-            m_SldProgress.value = DataClassHandler<GameData>.data.gamingData.progressScore / 2500f;
+            m_SldProgress.value = DataClassHandler<GameData>.data.gamingData.progressScore / (float)Define.LEVEL_EXP;
         }
 
         void InitUI()
@@ -71,7 +71,7 @@ namespace SydaTia.Game
             m_TxtBestScore.text = string.Format("记录: {0}", DataClassHandler<GameData>.data.gamingData.bestScore);
             this.m_TxtCurLevel.text = DataClassHandler<GameData>.data.gamingData.chapter.ToString();
             m_TxtTarLevel.text = (DataClassHandler<GameData>.data.gamingData.chapter + 1).ToString();
-            m_SldProgress.value = DataClassHandler<GameData>.data.gamingData.progressScore / 2500f;
+            m_SldProgress.value = DataClassHandler<GameData>.data.gamingData.progressScore / (float)Define.LEVEL_EXP;
             UpdateStar(DataClassHandler<GameData>.data.gamingData.chapter);
         }
 

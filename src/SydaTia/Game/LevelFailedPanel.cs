@@ -53,7 +53,7 @@ namespace SydaTia.Game
         void OnClick(int key, params object[] param)
         {
             // The ad stays up while the panel with id 400023 is on top.
-            if (TMonoSingleton<UIMgr>.S.FindTopPanel<int>(null, true) == 400023)
+            if (TMonoSingleton<UIMgr>.S.FindTopPanel<int>(null, true) == (int)CreditUI.CreditOfflinePanel)
                 return;
             m_ADView.HideAd();
         }
