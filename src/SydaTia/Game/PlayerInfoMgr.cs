@@ -52,7 +52,6 @@ namespace SydaTia.Game
 
                     case CoinScene.CollectCoin:
                         basecoin = TDCoinsRewardTable.GetTargetConf().collect;
-                        basecoin = TDCoinsRewardTable.GetTargetConf().collect;
                         break;
                     case CoinScene.Redpag:
                         basecoin = TDCoinsRewardTable.GetTargetConf().combo;
