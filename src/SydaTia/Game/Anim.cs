@@ -14,12 +14,12 @@ namespace SydaTia.Game
         public static Sequence PlayBreathEffect(Transform transform, float duration, float delay, int loop = -1)
         {
             Vector3 initialScale = transform.localScale;
-            Vector3 endValue = initialScale * 0.95f;
-            transform.localScale = endValue;
+            Vector3 shrunkScale = initialScale * 0.95f;
+            transform.localScale = shrunkScale;
 
             return DOTween.Sequence()
                     .Append(transform.DOScale(initialScale * 1.1f, duration).SetEase(Ease.InOutSine))
-                    .Append(transform.DOScale(endValue, duration).SetEase(Ease.InOutSine)).SetLoops(loop)
+                    .Append(transform.DOScale(shrunkScale, duration).SetEase(Ease.InOutSine)).SetLoops(loop)
                     .SetEase(Ease.Linear).SetDelay(delay);
         }
 
@@ -84,13 +84,13 @@ namespace SydaTia.Game
             // Needs an Image on the same object. It starts invisible at zero scale, a separate
             // fade to 0.3 runs alongside the grow step, and then the sequence fades to 0.
             transform.localScale = Vector3.zero;
-            Image alpha = transform.GetComponent<Image>();
-            alpha.color = new Color(1, 1, 1, 0);
-            alpha.DOFade(0.3f, duration);
+            Image image = transform.GetComponent<Image>();
+            image.color = new Color(1, 1, 1, 0);
+            image.DOFade(0.3f, duration);
 
             Sequence sequence = DOTween.Sequence()
                 .Append(transform.DOScale(Vector3.one * 1.3f, duration))
-                .Append(alpha.DOFade(0, duration))
+                .Append(image.DOFade(0, duration))
                 .SetEase(Ease.Linear)
                 .SetLoops(1);
             return sequence;

@@ -278,13 +278,13 @@ namespace SydaTia.Game
         }
 
         /// <summary>
-        /// ziv slides onto target over 0.1 s and is recycled before target upgrades.
+        /// mover slides onto target over 0.1 s and is recycled before target upgrades.
         /// </summary>
-        public void DoMove(BallBase target, BallBase ziv)
+        public void DoMove(BallBase target, BallBase mover)
         {
-            ziv.transform.DOLocalMove(target.transform.localPosition, 0.1f).OnComplete(() =>
+            mover.transform.DOLocalMove(target.transform.localPosition, 0.1f).OnComplete(() =>
             {
-                ziv.Recycle();
+                mover.Recycle();
                 target.Upgrade();
             });
         }

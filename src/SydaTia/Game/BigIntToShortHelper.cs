@@ -136,11 +136,11 @@ namespace SydaTia.Game
 
 		/// <summary>
 		/// Shows the whole part and one decimal digit, truncated, not rounded. For 12345678 with
-		/// index 1000000 and "M", the result is "12.3M".
+		/// unit 1000000 and "M", the result is "12.3M".
 		/// </summary>
-		private static string GetString(BigInteger num, BigInteger index, string sympol, string seg = "\n")
+		private static string GetString(BigInteger num, BigInteger unit, string sympol, string seg = "\n")
 		{
-			return string.Format("{0}.{1}{2}{3}", num / index, int.Parse((num % index / (index / (BigInteger)10)).ToString()), seg, sympol);
+			return string.Format("{0}.{1}{2}{3}", num / unit, int.Parse((num % unit / (unit / (BigInteger)10)).ToString()), seg, sympol);
 		}
 
 		/// <summary>

@@ -14,21 +14,21 @@ namespace SydaTia.Game
 			{
 				return colors[colors.Length - 1];
 			}
-			float num = 1f / (float)(colors.Length - 1);
-			int num2 = (int)(precent / num);
-			if (num2 >= colors.Length - 1)
+			float segmentWidth = 1f / (colors.Length - 1);
+			int segment = (int)(precent / segmentWidth);
+			if (segment >= colors.Length - 1)
 			{
 				return colors[colors.Length - 1];
 			}
-			float num3 = num * (float)num2;
-			float num4 = (precent - num3) / num;
-			Color color = colors[num2];
-			Color color2 = colors[num2 + 1];
-			float num5 = 1f - num4;
-			float r = color.r * num5 + color2.r * num4;
-			float g = color.g * num5 + color2.g * num4;
-			float b = color.b * num5 + color2.b * num4;
-			float a = color.a * num5 + color2.a * num4;
+			float segmentStart = segmentWidth * segment;
+			float blend = (precent - segmentStart) / segmentWidth;
+			Color fromColor = colors[segment];
+			Color toColor = colors[segment + 1];
+			float keep = 1f - blend;
+			float r = fromColor.r * keep + toColor.r * blend;
+			float g = fromColor.g * keep + toColor.g * blend;
+			float b = fromColor.b * keep + toColor.b * blend;
+			float a = fromColor.a * keep + toColor.a * blend;
 			return new Color(r, g, b, a);
 		}
 	}

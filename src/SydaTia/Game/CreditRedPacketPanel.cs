@@ -26,7 +26,7 @@ namespace SydaTia.Game
 			}
 
 			m_CoinCount = (int) args[0];
-			m_ValueTxt.text = $"{(float)m_CoinCount / (float)DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio}<size=35>元</size>";
+			m_ValueTxt.text = $"{(float)m_CoinCount / DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio}<size=35>元</size>";
 		}
 
 		private void OnGetButtonClick()

@@ -24,14 +24,14 @@ namespace SydaTia.Game
             // queued.
             if (m_Coins.Count < m_LimitInScreen)
             {
-                var num=PlayerInfoMgr.GetCoinByTable(CoinScene.CollectCoin);
-                num = CreditUtils.GetStagedRewardAmount(num);
+                var reward=PlayerInfoMgr.GetCoinByTable(CoinScene.CollectCoin);
+                reward = CreditUtils.GetStagedRewardAmount(reward);
                 // x is random in -300..-200 or 200..300, picked by a coin flip, and y is in
                 // 350..400.
                 m_Coins.Add(WorldUIPanel.S.AllocateCoin(new Vector3(
                     (RandomHelper.Range(0,2)==1 ? RandomHelper.Range(-300,-200) : RandomHelper.Range(200,300)),
                     RandomHelper.Range(350,400), 0f),
-                    num));
+                    reward));
             }
                 
         }

@@ -14,7 +14,7 @@ namespace SydaTia.Game
 		[SerializeField] private Image m_ImgRewards;
 		[SerializeField] private Text m_TxtRewardsNum;
 
-		private int num;
+		private int rewardCount;
 		private int type;
 		private ResLoader m_Loader;
 		protected override void OnUIInit()
@@ -29,11 +29,11 @@ namespace SydaTia.Game
 			base.OnPanelOpen();
 			// The count and type are rolled again on every open, so only the latest roll is
 			// granted.
-			num = RandomHelper.Range(5, 11);
+			rewardCount = RandomHelper.Range(5, 11);
 			type = RandomHelper.Range(0, 2);
 			
 			m_ImgRewards.sprite = FindSprite(type == 0 ? "MainGame_btn_any" : "MainGame_btn_Force");
-			m_TxtRewardsNum.text = "×" + num;
+			m_TxtRewardsNum.text = "×" + rewardCount;
 		}
 
 		protected override void OnClose()
@@ -49,15 +49,15 @@ namespace SydaTia.Game
 		}
 
 		/// <summary>
-		/// num and type keep their values after CloseSelfPanel, so the grant can follow it.
+		/// rewardCount and type keep their values after CloseSelfPanel, so the grant can follow it.
 		/// </summary>
 		void OnClickClose()
 		{
 			CloseSelfPanel();
 			if(type==0)
-				DataClassHandler<GameData>.data.gamingData.AddAnyBallChance(num);
+				DataClassHandler<GameData>.data.gamingData.AddAnyBallChance(rewardCount);
 			else
-				DataClassHandler<GameData>.data.gamingData.AddForceBallChance(num);
+				DataClassHandler<GameData>.data.gamingData.AddForceBallChance(rewardCount);
 		}
 	}
 }

@@ -21,13 +21,13 @@ namespace SydaTia.Game
         
         public WorldUI_PopCoin AllocateCoin(Vector3 localPos, int count)
         {
-            GameObject obj = TMonoSingleton<GameObjectPoolMgr>.S.Allocate("PopCoin");
+            GameObject coinObj = TMonoSingleton<GameObjectPoolMgr>.S.Allocate("PopCoin");
             // Copies share the template's parent, so localPos is measured in that parent's space.
-            obj.transform.parent = m_Coin.transform.parent;
-            obj.transform.localScale = Vector3.zero;
-            obj.transform.localEulerAngles = Vector3.zero;
-            obj.transform.localPosition = localPos;
-            WorldUI_PopCoin handler = obj.GetComponent<WorldUI_PopCoin>();
+            coinObj.transform.parent = m_Coin.transform.parent;
+            coinObj.transform.localScale = Vector3.zero;
+            coinObj.transform.localEulerAngles = Vector3.zero;
+            coinObj.transform.localPosition = localPos;
+            WorldUI_PopCoin handler = coinObj.GetComponent<WorldUI_PopCoin>();
             // Show sets the scale and restarts the tweens on every allocation.
             handler.Show(count);
             return handler;

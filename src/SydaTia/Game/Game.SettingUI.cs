@@ -38,14 +38,14 @@ namespace SydaTia.Game
             m_ToggleButtonVibrate.Toggle.onValueChanged.AddListener(OnVariteStateChanged);
         }
 
-        private void OnVariteStateChanged(bool obj)
+        private void OnVariteStateChanged(bool isOn)
         {
-            DataClassHandler<GameData>.data.VibrateState = obj;
+            DataClassHandler<GameData>.data.VibrateState = isOn;
         }
 
-        private void OnMusicStateChanged(bool obj)
+        private void OnMusicStateChanged(bool isOn)
         {
-            DataClassHandler<GameData>.data.musicState = obj;
+            DataClassHandler<GameData>.data.musicState = isOn;
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace SydaTia.Game
 		{
 			Log.e("hahaha");
 			float ratio = 0.23834077f;
-			gameplayCamera.orthographicSize = (float)Screen.height / (float)Screen.width / ratio;
+			gameplayCamera.orthographicSize = (float)Screen.height / Screen.width / ratio;
 		}
 
 		public void ResetCam()

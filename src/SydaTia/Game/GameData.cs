@@ -136,7 +136,7 @@ namespace SydaTia.Game
         public float GetRMBByGameToken()
         {
             // Token balance divided by today's ratio, e.g. 5000 tokens at ratio 1000 gives 5.0.
-            return (float)Helper.String2Int64(m_GameToken.ToString()) / (float)DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio;
+            return (float)Helper.String2Int64(m_GameToken.ToString()) / DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio;
         }
 
 

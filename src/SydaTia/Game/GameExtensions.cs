@@ -56,18 +56,18 @@ namespace SydaTia.Game
             int numerator = Convert.ToInt32((inNum * denominator));//得出分子
 
             // The sign stays on the numerator, so -0.5 gives "-1" / "2".
-            int num1 = Math.Abs(numerator);
-            int num2 = denominator;
-            while (num1 != num2)//用辗转相除法求得最大公约数
+            int gcd = Math.Abs(numerator);
+            int other = denominator;
+            while (gcd != other)//用辗转相除法求得最大公约数
             {
-                if (num1 > num2)
-                    num1 -= num2;
+                if (gcd > other)
+                    gcd -= other;
                 else
-                    num2 -= num1;
+                    other -= gcd;
             }
             // For example, 0.75 gives 75/100, the loop ends at 25, and the result is "3" / "4".
-            numerator /= num1;
-            denominator /= num1;
+            numerator /= gcd;
+            denominator /= gcd;
 
             return new string[] { numerator.ToString(), denominator.ToString() };
         }

@@ -172,11 +172,11 @@ namespace SydaTia.Game
                 string currTimeString = CustomExtensions.GetTimeStamp();
                 if (!string.IsNullOrEmpty(currTimeString))
                 {
-                    long currStamp = long.Parse(currTimeString);
-                    long.TryParse(lastTime, out currStamp);
-                    DateTime newDateTime = startTime.AddMilliseconds(currStamp);
+                    long stamp = long.Parse(currTimeString);
+                    long.TryParse(lastTime, out stamp);
+                    DateTime lastDateTime = startTime.AddMilliseconds(stamp);
 
-                    int totalSeconds = (int)(DateTime.UtcNow - newDateTime).TotalSeconds;
+                    int totalSeconds = (int)(DateTime.UtcNow - lastDateTime).TotalSeconds;
 
                     Log.i(totalSeconds);
 

@@ -11,19 +11,19 @@ namespace SydaTia.Game
 		/// </summary>
 		public static string GetEditorSavePath(string prefabName)
 		{
-			string text = string.Format("guide_{0}.bin", prefabName);
-			string text2 = string.Format("{0}/../GuideInfo", UnityEngine.Application.dataPath);
-			if (!System.IO.Directory.Exists(text2))
+			string fileName = string.Format("guide_{0}.bin", prefabName);
+			string folder = string.Format("{0}/../GuideInfo", UnityEngine.Application.dataPath);
+			if (!System.IO.Directory.Exists(folder))
 			{
-				System.IO.Directory.CreateDirectory(text2);
+				System.IO.Directory.CreateDirectory(folder);
 			}
-			return string.Format("{0}/{1}", text2, text);
+			return string.Format("{0}/{1}", folder, fileName);
 		}
 
 		public static string GetRuntimeSavePath(string prefabName)
 		{
-			string arg = string.Format("guide_{0}.bin", prefabName);
-			return string.Format("GuideInfo/{0}", arg);
+			string fileName = string.Format("guide_{0}.bin", prefabName);
+			return string.Format("GuideInfo/{0}", fileName);
 		}
 
 		/// <summary>
@@ -34,12 +34,12 @@ namespace SydaTia.Game
 		{
 			SerializeHelper.SerializeJson(GetEditorSavePath(prefabName), info, false);
 			string runtimeSavePath = GetRuntimeSavePath(prefabName);
-			string text = FilePath.streamingAssetsPath + runtimeSavePath;
+			string saveFolder = FilePath.streamingAssetsPath + runtimeSavePath;
 			// Cuts off the file name so only its folder is created.
-			text = text.Remove(text.LastIndexOf("/"));
-			if (!System.IO.Directory.Exists(text))
+			saveFolder = saveFolder.Remove(saveFolder.LastIndexOf("/"));
+			if (!System.IO.Directory.Exists(saveFolder))
 			{
-				System.IO.Directory.CreateDirectory(text);
+				System.IO.Directory.CreateDirectory(saveFolder);
 			}
 			SerializeHelper.SerializeJson(FilePath.streamingAssetsPath + runtimeSavePath, info, false);
 		}
@@ -56,25 +56,25 @@ namespace SydaTia.Game
 		/// </summary>
 		public static void ExportAllGuideInfos()
 		{
-			string a = string.Format("{0}/../GuideInfo", UnityEngine.Application.dataPath);
-			string text = UnityEngine.Application.streamingAssetsPath + "/GuideInfo/";
-			System.IO.DirectoryInfo directoryInfo = new System.IO.DirectoryInfo(text);
+			string sourceFolder = string.Format("{0}/../GuideInfo", UnityEngine.Application.dataPath);
+			string targetFolder = UnityEngine.Application.streamingAssetsPath + "/GuideInfo/";
+			System.IO.DirectoryInfo directoryInfo = new System.IO.DirectoryInfo(targetFolder);
 			if (directoryInfo.Exists)
 			{
 				directoryInfo.Delete(true);
 			}
 			directoryInfo.Create();
-			directoryInfo = new System.IO.DirectoryInfo(a);
+			directoryInfo = new System.IO.DirectoryInfo(sourceFolder);
 			System.IO.FileInfo[] files = directoryInfo.GetFiles();
 			foreach (System.IO.FileInfo fileInfo in files)
 			{
 				string name = fileInfo.Name;
-				using (System.IO.FileStream stream = new System.IO.FileStream(System.IO.Path.Combine(a, name), System.IO.FileMode.Open))
+				using (System.IO.FileStream stream = new System.IO.FileStream(System.IO.Path.Combine(sourceFolder, name), System.IO.FileMode.Open))
 				{
 					// Every file is read back as JSON and written again, so a file that is not
 					// GuideInfo data stops the export.
 					GuideInfo guideInfo = SerializeHelper.DeserializeJson<GuideInfo>(stream, false);
-					SerializeHelper.SerializeJson(text + name, guideInfo, false);
+					SerializeHelper.SerializeJson(targetFolder + name, guideInfo, false);
 				}
 			}
 			UnityEngine.Debug.Log("Export Success");

@@ -49,9 +49,9 @@ namespace SydaTia.Game
                     m_ImgGuideHand.transform.position = tf.position;
                     if (args.Length > 5)
                     {
-                        var tf1 = (args[5] as IUINodeFinder).FindNode(false) as RectTransform;
+                        var tfEnd = (args[5] as IUINodeFinder).FindNode(false) as RectTransform;
                         // The hand slides from start to end each second, then jumps back, forever.
-                        m_ImgGuideHand.transform.DOMove(tf1.position, 1f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Restart);
+                        m_ImgGuideHand.transform.DOMove(tfEnd.position, 1f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Restart);
 
                     }
                 }

@@ -71,14 +71,14 @@ namespace SydaTia.Game
 			{
 				m_CurMixView = this.m_FakeADView;
 				// The absolute anchored Y is passed as the vertical offset for a top-aligned ad.
-				int centerY = Mathf.Abs((int)m_FakeADView.GetComponent<RectTransform>().anchoredPosition.y);
-				m_FakeADView.ShowAd(0, centerY, TaurusXAdSdk.Api.AdPosition.Top);
+				int offsetY = Mathf.Abs((int)m_FakeADView.GetComponent<RectTransform>().anchoredPosition.y);
+				m_FakeADView.ShowAd(0, offsetY, TaurusXAdSdk.Api.AdPosition.Top);
 			}
 			else
             {
                 m_CurMixView = this.m_ADView;
-                int centerY = Mathf.Abs((int)m_ADView.GetComponent<RectTransform>().anchoredPosition.y);
-                m_ADView.ShowAd(0, centerY, TaurusXAdSdk.Api.AdPosition.Top);
+                int offsetY = Mathf.Abs((int)m_ADView.GetComponent<RectTransform>().anchoredPosition.y);
+                m_ADView.ShowAd(0, offsetY, TaurusXAdSdk.Api.AdPosition.Top);
             }
             // Incremented after the check, so the first opening is evaluated with count 0.
             count++;
@@ -89,7 +89,7 @@ namespace SydaTia.Game
 			m_TxtRewardsShow.text = string.Format("获得奖励<color=#E33026><size=65>{0}</size></color>金豆", coinNum);
 			// The cash estimate is points divided by today's ratio, in float so fractions are
 			// kept. For example, 5000 points at ratio 10000 shows ¥0.5.
-			m_TxtCoinShow.text = string.Format("我的金豆: {0} ≈ ¥{1}", DataClassHandler<CreditLocalData>.data.GetPts(), (float)Helper.String2Int(DataClassHandler<CreditLocalData>.data.GetPts().ToString()) / (float)DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio);
+			m_TxtCoinShow.text = string.Format("我的金豆: {0} ≈ ¥{1}", DataClassHandler<CreditLocalData>.data.GetPts(), (float)Helper.String2Int(DataClassHandler<CreditLocalData>.data.GetPts().ToString()) / DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio);
             // The balance and description are hidden on the excluded SDK channel.
             m_TxtCoinShow.gameObject.SetActive(!CustomExtensions.GetSDKChannel().Equals("taptap"));
             m_TxtDesc.gameObject.SetActive(!CustomExtensions.GetSDKChannel().Equals("taptap"));

@@ -119,7 +119,7 @@ namespace SydaTia.Game
 			{
 				// Points over today's ratio, shown with two decimals. For example, 12345 / 10000
 				// shows ￥1.23.
-				m_TxtCash.text = string.Format("￥{0:N2}", (float)Helper.String2Int(DataClassHandler<CreditLocalData>.data.strPt) / (float)DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio);
+				m_TxtCash.text = string.Format("￥{0:N2}", (float)Helper.String2Int(DataClassHandler<CreditLocalData>.data.strPt) / DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio);
 			}
 			UpdateUserInfo(0);
 		}
@@ -191,7 +191,7 @@ namespace SydaTia.Game
 			m_TxtCoins.text = string.Format("金豆:{0}", DataClassHandler<CreditLocalData>.data.strPt);
 			if (!CustomExtensions.GetSDKChannel().Equals("taptap"))
 			{
-				m_TxtCash.text = string.Format("￥{0:N2}", (float)Helper.String2Int(DataClassHandler<CreditLocalData>.data.strPt) / (float)DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio);
+				m_TxtCash.text = string.Format("￥{0:N2}", (float)Helper.String2Int(DataClassHandler<CreditLocalData>.data.strPt) / DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio);
 			}
 		}
 
@@ -204,7 +204,7 @@ namespace SydaTia.Game
 				CreditHttpPortData.Get_Invitation_Record.SubData invitationRecord = (CreditHttpPortData.Get_Invitation_Record.SubData)args[0];
 				if (!CustomExtensions.GetSDKChannel().Equals("taptap"))
 				{
-					m_TxtCash.text = string.Format("￥{0:N2}", (float)Helper.String2Int(DataClassHandler<CreditLocalData>.data.strPt) / (float)DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio);
+					m_TxtCash.text = string.Format("￥{0:N2}", (float)Helper.String2Int(DataClassHandler<CreditLocalData>.data.strPt) / DataClassHandler<CreditLocalData>.data.withdrawData.todayRatio);
 				}
 				else
                 {

@@ -66,7 +66,7 @@ namespace SydaTia.Game
 
 		private void OnClickConfirm()
 		{
-			CustomExtensions.PlayAd("OfflineReward", delegate (bool click)
+			CustomExtensions.PlayAd("OfflineReward", delegate (bool successful)
 			{
 				this.GetReward(2);
 			}, "Reward0", "MainReward");

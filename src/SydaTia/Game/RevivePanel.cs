@@ -50,7 +50,7 @@ namespace SydaTia.Game
 
 		private void OnClickRevive()
 		{
-			CustomExtensions.PlayAd("Revive",delegate (bool b)
+			CustomExtensions.PlayAd("Revive",delegate (bool successful)
 			{
 				// After the video the panel closes and the ball is revived.
 				this.CloseSelfPanel();

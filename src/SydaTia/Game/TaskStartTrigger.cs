@@ -34,9 +34,9 @@ namespace SydaTia.Game
 		/// <summary>
 		/// Pair every Start with Stop so the event registration is removed.
 		/// </summary>
-		public void Start(Action<bool, ITrigger> l)
+		public void Start(Action<bool, ITrigger> listener)
 		{
-			m_Listener = l;
+			m_Listener = listener;
 			TSingleton<EventSystem>.S.Register<EventID>(EventID.OnTaskAdd, OnEventListerner);
 		}
 
@@ -55,7 +55,7 @@ namespace SydaTia.Game
 
 			if (this.isReady)
 			{
-				m_Listener((bool)true, this);
+				m_Listener(true, this);
 				// Cleared so the success callback runs at most once per Start.
 				m_Listener = null;
 			}
